@@ -1,0 +1,39 @@
+using System;
+
+public class DTime
+{
+    public double jd;
+    public double h24;
+
+    public DTime()
+    {
+        jd = 0.0;
+        h24 = 0.0;
+    }
+
+    public DTime(double d, double h)
+    {
+        jd = d;
+        h24 = h;
+    }
+
+    public DTime(double jdtime)
+    {
+        jd = Math.Floor(jdtime);
+        h24 = jdtime - jd;
+    }
+
+    public DTime(DTime dtime)
+    {
+        jd = dtime.jd;
+        h24 = dtime.h24;
+    }
+
+    public string tostring()
+    {
+        string sjd = TimeServer.JdToYmdStr(jd, 3);
+        string st24 = TimeServer.JdToHmsCStr(h24, 3 + 4 + 8);
+        string str = sjd + " : " + st24;
+        return str;
+    }
+}
