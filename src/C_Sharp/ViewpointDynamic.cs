@@ -20,6 +20,7 @@ public class ViewpointDynamic : Viewpoint
         m_localHeading = initialheading;
         m_worldHeading = 0.0;
         m_initialfov = initialfov;
+        m_fov = initialfov;
     }
 
     public override String printString()

@@ -145,6 +145,7 @@ public class ScenarioLoader : System.Object
 		int    pagelengthsecs     = getAttribInt (scenarioEl, "pagelengthsecs");
 		
 		Scenario scenario = new Scenario (title);
+		m_scenario = scenario;
 		
 		scenario.setTimeDisplay (timedisplay);
 		scenario.m_simulationstartTime = simtimestart;
@@ -219,9 +220,11 @@ public class ScenarioLoader : System.Object
 		{
 			XmlNode manualnode		 = nodelistKeyFrame.Item (i);
 			ThingTrainViewer manualtrain = getScenarioTrain(manualnode);
+			if(manualtrain == null) continue;
 			manualtrain.m_itype = 6;
 			
 			scenario.m_manualtrain = manualtrain;
+			manualtrain.m_scenario = scenario;
 		}
 		
 		if(scenario.m_manualtrain != null)
@@ -1212,6 +1215,7 @@ public class ScenarioLoader : System.Object
 		{
 			thing = new ThingScenarioSceneViewer (id, name, type, nnode_T_UTM_RY_HEADING, ismanualcontrol, m_scenario);
 			ThingScenarioSceneViewer scenarioscene = (ThingScenarioSceneViewer) thing;
+			m_scenario.m_scenarioscenething = scenarioscene;
 			
 			XmlNodeList seanodeslist = tEl.GetElementsByTagName ("sea");
 			

@@ -48,6 +48,15 @@ public class UtilitiesScenarioViewer
 	}
 }
 
+public class WalschaertsReverserT_RZ
+{
+	public double[, ,] m_table;
+	public int m_tablelength0;
+	public int m_tablelength1;
+	public int m_tablelength2;
+	public double[] m_revangles;
+}
+
 public class WalschaertsTableNamed
 {
 	public String m_name;

@@ -20,6 +20,8 @@ public class ThingLocomotiveViewer : ThingRollingStockViewer {
     }
 
     public void getNodeRowNumbers(XmlElement nrnEl) {
+        m_leadingwheelsbogiespositionmin = Utilities.getDefaultOrAttributeDouble(nrnEl, "leadingwheelsbogiespositionmin", 0);
+        m_leadingwheelsbogiespositionmax = Utilities.getDefaultOrAttributeDouble(nrnEl, "leadingwheelsbogiespositionmax", 0);
     }
 
 
