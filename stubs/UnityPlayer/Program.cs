@@ -1,6 +1,7 @@
 // Plays Unity's part for the Scenario Viewer (Unity is not rebuilt): creates a GameObject
 // with ScenarioControlScript, gives the script its settings from the arguments, runs the
-// stand-in's frame loop, and prints what the GUI drew and, at the end, the scene.
+// stand-in's frame loop, and prints what the GUI drew and, at the end, the scene (each
+// GameObject's world position and rotation, whether it is active, and its camera).
 //   UnityPlayer [--frames N] [--dt S] [--every N] [--api URL --files URL --days MASK
 //               --from S --until S --utm X Y R] <scenario file or URL>
 // Standard input, when given, holds one line a frame: the KeyCode names of the keys
@@ -87,8 +88,9 @@ public static class Program
 
     static void print(Transform t, string indent)
     {
+        Camera camera = t.gameObject.GetComponent<Camera>();
         Console.WriteLine(indent + t.gameObject.name + " position " + t.position + " rotation " + t.eulerAngles
-            + (t.gameObject.activeSelf ? "" : " inactive"));
+            + (t.gameObject.activeSelf ? "" : " inactive") + (camera == null ? "" : camera.enabled ? " camera on" : " camera off"));
         for (int i = 0; i < t.childCount; i++)
         {
             print(t.GetChild(i), indent + "  ");
