@@ -515,7 +515,7 @@ public class ScenarioControlScript : MonoBehaviour
     }
 
     // the clock: the day of the scenario's start plus the viewer's seconds
-    public DTime getClock()
+    DTime getClock()
     {
         DTime day = new DTime(new TimeStamp(m_scenarios[0].m_simulationstartTime).getTime().jd, 0);
         return TimeServer.AddSeconds(day, m_time);

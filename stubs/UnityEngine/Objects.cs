@@ -107,10 +107,6 @@ namespace UnityEngine
         internal readonly List<Component> m_components = new List<Component>();
         bool m_active = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
