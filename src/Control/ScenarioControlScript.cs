@@ -548,7 +548,7 @@ public class ScenarioControlScript : MonoBehaviour
             {
                 label(ref y, ship.m_name + ": throttle " + ship.m_throttle + ", rudder " + ship.m_rudder);
                 label(ref y, string.Format(CultureInfo.InvariantCulture, "speed {0:0.00} kn, heading {1:0.0}",
-                    ship.m_statevmanual[Thing.MANUAL_SPEED] / Utilities.METRES_PER_SECOND_PER_KNOT, ship.m_statevmanual[Thing.MANUAL_RY]));
+                    ship.m_statevmanual[Thing.MANUAL_SPEED] / Utilities.METRES_PER_SECOND_PER_KNOT, (Math.Round(ship.m_statevmanual[Thing.MANUAL_RY], 1) % 360 + 360) % 360));
             }
             ThingTrainViewer train = s.m_manualtrain;
             if (train != null)

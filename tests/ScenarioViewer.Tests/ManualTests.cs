@@ -32,6 +32,11 @@ public class ManualTests
         Assert.True(h1 > 90 && h2 > h1 + 5, "turns to starboard: " + h1 + " " + h2);
         Assert.NotEqual(0, Viewer.node(script, 0, 7).localRotation.eulerAngles.x);
         Assert.StartsWith("speed ", Viewer.texts("Label")[2]);
+
+        Viewer.run(100, 0.5f); // round past 360
+        string label = Viewer.texts("Label")[2];
+        double shown = double.Parse(label.Substring(label.LastIndexOf(' ') + 1), System.Globalization.CultureInfo.InvariantCulture);
+        Assert.True(comet.m_statevmanual[Thing.MANUAL_RY] > 360 && shown >= 0 && shown < 360, "heading " + shown);
     }
 
     [Fact]
