@@ -352,6 +352,7 @@ public class ScenarioControlScript : MonoBehaviour
         mesh.triangles = triangles.ToArray();
         GameObject go = new GameObject(Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath));
         go.AddComponent<MeshFilter>().mesh = mesh;
+        go.AddComponent<MeshRenderer>();
         return go;
     }
 

@@ -4,6 +4,7 @@ using System.Xml;
 using System.IO;
 using System.Text;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ScenarioLoader : System.Object
 {
@@ -1885,7 +1886,7 @@ public class ScenarioLoader : System.Object
 
 		s = s.Trim ();
 
-		string[] sl = s.Split (delimiter);
+		string[] sl = s.Split (new char[] { delimiter }, StringSplitOptions.RemoveEmptyEntries);
 		int n = sl.Length;
 
 		double[] ds = new double [n];
@@ -1894,7 +1895,7 @@ public class ScenarioLoader : System.Object
 		{
 			double d; 
 			
-			bool bc = double.TryParse (sl [i], out d);
+			bool bc = double.TryParse (sl [i], NumberStyles.Float, CultureInfo.InvariantCulture, out d);
 								
 				if (bc)
 				{
@@ -1925,6 +1926,10 @@ public class ScenarioLoader : System.Object
 			if(s.Equals("true"))
 			{
 				b = true;
+			}
+			else if(s.Equals("false"))
+			{
+				b = false;
 			}
 		}
 		

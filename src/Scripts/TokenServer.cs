@@ -37,7 +37,7 @@ public class TokenServer
         // at this point we have found a separator. 
         // This is the end position. Return the token.
         int end = m_sptr;
-        int length = (end - start) + 1;
+        int length = end - start;
         ret = m_str.Substring(start, length);
         return ret;
     }

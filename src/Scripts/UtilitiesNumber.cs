@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 
@@ -24,7 +25,7 @@ public class UtilitiesNumber
     public static void TryToParseFloat(String value, out float fvalue)
     {
         float fval;
-        bool success = float.TryParse(value, out fval);
+        bool success = float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out fval);
         if (success)
             fvalue = fval;
         else
@@ -34,7 +35,7 @@ public class UtilitiesNumber
     public static void TryToParseDouble(String value, out double dvalue)
     {
         double dval;
-        bool success = double.TryParse(value, out dval);
+        bool success = double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out dval);
         if (success)
             dvalue = dval;
         else

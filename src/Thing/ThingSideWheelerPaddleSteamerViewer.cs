@@ -201,7 +201,7 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 		initialiseManualStateBowwave(kf);
 
 		// there may or may not be a rudder, depends on attributes
-		if (m_nnode_RudderRX_U3D_REVERSE == 0) {
+		if (m_nnode_RudderRX_U3D_REVERSE <= 0) {
 			m_hasrudder = false;
 		} else {
 			m_hasrudder = true;

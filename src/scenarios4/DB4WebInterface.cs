@@ -156,15 +156,15 @@ public class DB4WebInterface
             while (!miWww.isDone) { }
             if (!string.IsNullOrEmpty(miWww.error))
             {
-                return null;
+                return results;
             }
             model_info_file = miWww.text;
         }
         catch (Exception e)
         {
             Debug.Log("Error in reading multiple model file: " + e.Message);
-            Debug.Log("No multiple models file so returning null");
-            return null;
+            Debug.Log("No multiple models file so returning the single model");
+            return results;
         }
         try
         {

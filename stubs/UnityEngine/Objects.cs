@@ -48,6 +48,10 @@ namespace UnityEngine
         public Mesh mesh;
     }
 
+    public class MeshRenderer : Component
+    {
+    }
+
     public class Transform : Component
     {
         Transform m_parent;

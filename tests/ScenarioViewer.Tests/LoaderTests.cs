@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class LoaderTests
@@ -29,6 +31,9 @@ public class LoaderTests
         ThingScenarioSceneViewer scene = Assert.IsType<ThingScenarioSceneViewer>(things[0]);
         Assert.Same(scene, harbour.m_scenarioscenething);
         Assert.True(scene.m_dockareas[0].m_ishalftide);
+        Scenario open = new ScenarioLoader().loadScenarioFromXML(File.ReadAllText(Path.Combine(Viewer.Samples, "harbour.scenario"))
+            .Replace("ishalftide=\"true\"", "ishalftide=\"false\""));
+        Assert.False(open.m_scenarioscenething.m_dockareas[0].m_ishalftide);
         Assert.Equal(3, Assert.IsType<ThingSeastateViewer>(things[1]).m_tide.m_hightideheight);
         ThingSideWheelerPaddleSteamerViewer comet = Assert.IsType<ThingSideWheelerPaddleSteamerViewer>(things[2]);
         Assert.True(comet.m_ismanualcontrol);
@@ -98,6 +103,24 @@ public class LoaderTests
         Assert.Equal(new int[] { 1 }, records[0].m_drivennodes);
         Assert.Equal(new int[] { 2 }, records[1].m_codrivernodes);
         Assert.Equal(new List<int> { 10 }, records[0].m_drivennodeids);
+
+        // decimal points whatever the culture, and values apart by several spaces
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            scenario = new ScenarioLoader().loadScenarioFromXML(Inline.Replace("\"100\"", "\"100\" keyframespersecond=\"0.5\"")
+                .Replace("\"4 5 6 0 0\"", "\"4  5.5 6 0 0\""));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal(0.5, scenario.m_keyframespersecond);
+        Assert.Equal(new double[] { 4, 5.5, 6 }, new[] { KeyFrame.TX, KeyFrame.TY, KeyFrame.TZ }.Select(k => scenario.m_keyframes[1].m_nodes[1, k]));
     }
 
     [Fact]

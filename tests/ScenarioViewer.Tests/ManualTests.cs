@@ -37,6 +37,11 @@ public class ManualTests
         string label = Viewer.texts("Label")[2];
         double shown = double.Parse(label.Substring(label.LastIndexOf(' ') + 1), System.Globalization.CultureInfo.InvariantCulture);
         Assert.True(comet.m_statevmanual[Thing.MANUAL_RY] > 360 && shown >= 0 && shown < 360, "heading " + shown);
+
+        // a steamer with no rudder nodes steams off all the same
+        script = Viewer.start(Viewer.harbourWith("nnode_RudderT_RZ=\"12\" nnode_RudderRX_U3D_REVERSE=\"13\"", ""));
+        Viewer.run(20, 0.5f, KeyCode.UpArrow);
+        Assert.True(Viewer.node(script, 0, 2).position.x > 310, "moves off east");
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -86,6 +87,13 @@ public class ServerTests : IClassFixture<ScenarioServerFixture>
         List<GameObject> parts = DB4WebInterface.GetOBJModels(viewer.AddComponent<ScenarioControlScript>(), "comet", "hull", m_server.Files + "models/");
         Assert.Equal(new[] { "hull", "hull__2" }, parts.Select(p => p.name));
         Assert.Equal(4, parts[1].GetComponent<MeshFilter>().mesh.vertices.Length);
+
+        // a thing whose folder has no counts file has its one model
+        string folder = Directory.CreateTempSubdirectory().FullName;
+        Directory.CreateDirectory(Path.Combine(folder, "harbour"));
+        File.Copy(Path.Combine(Viewer.Samples, "models", "harbour", "quay.obj"), Path.Combine(folder, "harbour", "quay.obj"));
+        parts = DB4WebInterface.GetOBJModels(viewer.GetComponent<ScenarioControlScript>(), "harbour", "quay", new Uri(folder + "/").AbsoluteUri);
+        Assert.Equal(new[] { "quay" }, parts.Select(p => p.name));
     }
 
     [Fact]

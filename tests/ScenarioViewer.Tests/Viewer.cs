@@ -42,6 +42,15 @@ static class Viewer
         }
     }
 
+    // a copy of the harbour scenario with one text replaced, beside its keyframes
+    public static string harbourWith(string from, string to)
+    {
+        string folder = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(folder, "harbour.scenario"), File.ReadAllText(Path.Combine(Samples, "harbour.scenario")).Replace(from, to));
+        File.Copy(Path.Combine(Samples, "harbour_floats_array.txt"), Path.Combine(folder, "harbour_floats_array.txt"));
+        return Path.Combine(folder, "harbour.scenario");
+    }
+
     public static Transform node(ScenarioControlScript script, int scenario, int n)
     {
         return script.m_scenarios[scenario].m_p3Dnodes[n].transform;

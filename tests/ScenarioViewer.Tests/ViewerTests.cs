@@ -22,6 +22,7 @@ public class ViewerTests
         Assert.Equal("15 Jun 1885 10:00:10 hrs", Viewer.texts("Button")[0]);
         Assert.Equal(new[] { "hull", "hull__2" }, Enumerable.Range(0, 2).Select(i => Viewer.node(script, 0, 5).GetChild(i).gameObject.name));
         Assert.Equal(12, Viewer.node(script, 0, 5).GetChild(0).gameObject.GetComponent<MeshFilter>().mesh.triangles.Length);
+        Assert.NotNull(Viewer.node(script, 0, 5).GetChild(0).gameObject.GetComponent<MeshRenderer>());
     }
 
     [Fact]
@@ -90,11 +91,7 @@ public class ViewerTests
         Assert.False(Viewer.node(script, 0, 36).gameObject.activeSelf);
         Assert.True(Viewer.node(script, 0, 15).gameObject.activeSelf);
 
-        string folder = Directory.CreateTempSubdirectory().FullName;
-        File.WriteAllText(Path.Combine(folder, "harbour.scenario"),
-            File.ReadAllText(Harbour).Replace("showshipwakes=\"false\"", "showshipwakes=\"true\""));
-        File.Copy(Path.Combine(Viewer.Samples, "harbour_floats_array.txt"), Path.Combine(folder, "harbour_floats_array.txt"));
-        script = Viewer.start(Path.Combine(folder, "harbour.scenario"));
+        script = Viewer.start(Viewer.harbourWith("showshipwakes=\"false\"", "showshipwakes=\"true\""));
         Assert.True(Viewer.node(script, 0, 16).gameObject.activeSelf);
         Assert.True(script.m_scenarios[0].m_nodetable.m_noderecords.All(r => r.m_isactive));
     }
