@@ -31,8 +31,8 @@ public class DTime
 
     public string tostring()
     {
-        string sjd = TimeServer.JdToYmdStr(jd, 3);
-        string st24 = TimeServer.JdToHmsCStr(h24, 3 + 4 + 8);
+        string sjd = TimeServer.JdToYmdStr(jd, TimeServer.TD_D_M_Y);
+        string st24 = TimeServer.JdToHmsCStr(h24, TimeServer.TD_D_M_Y_H_M_S_C_PM);
         string str = sjd + " : " + st24;
         return str;
     }

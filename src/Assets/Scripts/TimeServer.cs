@@ -41,28 +41,28 @@ public class TimeServer {
 		string sY = string.Empty + iYear;
 		int iM = val.Month;
 		string sM;
-		if (iM < TD_WD_D_M_Y_H_M_S_HRS) {
+		if (iM < 10) {
 			sM = "0" + iM;
 		} else {
 			sM = string.Empty + iM;
 		}
 		int iD = val.Day;
 		string sD;
-		if (iD < TD_WD_D_M_Y_H_M_S_HRS) {
+		if (iD < 10) {
 			sD = "0" + iD;
 		} else {
 			sD = string.Empty + iD;
 		}
 		int iHh = val.Hour;
 		string sHh;
-		if (iHh < TD_WD_D_M_Y_H_M_S_HRS) {
+		if (iHh < 10) {
 			sHh = "0" + iHh;
 		} else {
 			sHh = string.Empty + iHh;
 		}
 		int iMm = val.Minute;
 		string sMm;
-		if (iMm < TD_WD_D_M_Y_H_M_S_HRS) {
+		if (iMm < 10) {
 			sMm = "0" + iMm;
 		} else {
 			sMm = string.Empty + iMm;
@@ -240,31 +240,31 @@ public class TimeServer {
 		string dow = TimeServer.JdToDow ((long)time);
 		
 		switch (timeType) {
-		case 1://TD_Y
+		case TD_Y:
 			s = Convert.ToString (iY);
 			break;
-		case 2://TD_M_Y
+		case TD_M_Y:
 			s = stmo [iM] + " " + Convert.ToString (iY);
 			break;
-		case 3://TD_D_M_Y
-		case 5://TD_D_M_Y_H_M_HRS
-		case 7://TD_D_M_Y_H_M_PM
-		case 9://TD_D_M_Y_H_M_S_HRS
-		case 11://TD_D_M_Y_H_M_S_PM
-        case 15://TD_D_M_Y_H_M_S_C_PM
-			if (iD < TD_WD_D_M_Y_H_M_S_HRS) {
+		case TD_D_M_Y:
+		case TD_D_M_Y_H_M_HRS:
+		case TD_D_M_Y_H_M_PM:
+		case TD_D_M_Y_H_M_S_HRS:
+		case TD_D_M_Y_H_M_S_PM:
+        case TD_D_M_Y_H_M_S_C_PM:
+			if (iD < 10) {
 				s = " " + Convert.ToString (iD) + " " + stmo [iM] + " " + Convert.ToString (iY);
 			} else {
 				s = Convert.ToString (iD) + " " + stmo [iM] + " " + Convert.ToString (iY);
 			}
 			break;
-		case 4://TD_WD_D_M_Y
-		case 6://TD_WD_D_M_Y_H_M_HRS
-		case 8://TD_WD_D_M_Y_H_M_PM
-		case 10://TD_WD_D_M_Y_H_M_S_HRS
-		case 12://TD_WD_D_M_Y_H_M_S_PM
-        case 16://TD_WD_D_M_Y_H_M_S_C_PM
-			if (iD < TD_WD_D_M_Y_H_M_S_HRS) {
+		case TD_WD_D_M_Y:
+		case TD_WD_D_M_Y_H_M_HRS:
+		case TD_WD_D_M_Y_H_M_PM:
+		case TD_WD_D_M_Y_H_M_S_HRS:
+		case TD_WD_D_M_Y_H_M_S_PM:
+        case TD_WD_D_M_Y_H_M_S_C_PM:
+			if (iD < 10) {
 				s = dow + "  " + Convert.ToString (iD) + " " + stmo [iM] + " " + Convert.ToString (iY);
 			} else {
 				s = dow + " " + Convert.ToString (iD) + " " + stmo [iM] + " " + Convert.ToString (iY);
@@ -293,59 +293,59 @@ public class TimeServer {
 		string sMm = Convert.ToString (iMm);
 		string sSs = Convert.ToString (iSs);
 		string tod = "pm";
-		if (iMm < TD_WD_D_M_Y_H_M_S_HRS)
+		if (iMm < 10)
 			sMm = "0" + sMm;
-		if (iSs < TD_WD_D_M_Y_H_M_S_HRS) {
+		if (iSs < 10) {
 			sSs = "0" + sSs;
 		}
 		switch (timeType) {
-		case 1://TD_Y
-		case 2://TD_M_Y
-		case 3://TD_D_M_Y
-		case 4://TD_WD_D_M_Y
+		case TD_Y:
+		case TD_M_Y:
+		case TD_D_M_Y:
+		case TD_WD_D_M_Y:
             s = string.Empty;
 			break;
-		case 5://TD_D_M_Y_H_M_HRS
-		case 6://TD_WD_D_M_Y_H_M_HRS
-			if (iHh < TD_WD_D_M_Y_H_M_S_HRS)
+		case TD_D_M_Y_H_M_HRS:
+		case TD_WD_D_M_Y_H_M_HRS:
+			if (iHh < 10)
 				sHh = "0" + sHh;
 			s = sHh + ":" + sMm + " hrs";
 			break;
-		case 9://TD_D_M_Y_H_M_S_HRS
-		case 10://TD_WD_D_M_Y_H_M_S_HRS
-			if (iHh < TD_WD_D_M_Y_H_M_S_HRS)
+		case TD_D_M_Y_H_M_S_HRS:
+		case TD_WD_D_M_Y_H_M_S_HRS:
+			if (iHh < 10)
 				sHh = "0" + sHh;
 			s = sHh + ":" + sMm + ":" + sSs + " hrs";
 			break;
-		case 7://TD_D_M_Y_H_M_PM
-		case 8://TD_WD_D_M_Y_H_M_PM
+		case TD_D_M_Y_H_M_PM:
+		case TD_WD_D_M_Y_H_M_PM:
 			if (iHh == 0)
 				sHh = "12";
-			if (iHh > TD_D_M_Y_H_M_S_PM)
+			if (iHh > 11)
 				tod = "pm";
 			else
 				tod = "am";
-			if (iHh > TD_WD_D_M_Y_H_M_S_PM) {
-				iHh -= TD_WD_D_M_Y_H_M_S_PM;
+			if (iHh > 12) {
+				iHh -= 12;
 				sHh = Convert.ToString (iHh);
 			}
-			if (iHh < TD_WD_D_M_Y_H_M_S_HRS && iHh > 0)
+			if (iHh < 10 && iHh > 0)
 				sHh = " " + sHh;
 			s = sHh + ":" + sMm + " " + tod;
 			break;
-		case 11://TD_D_M_Y_H_M_S_PM
-		case 12://TD_WD_D_M_Y_H_M_S_PM
+		case TD_D_M_Y_H_M_S_PM:
+		case TD_WD_D_M_Y_H_M_S_PM:
 			if (iHh == 0)
 				sHh = "12";
-			if (iHh > TD_D_M_Y_H_M_S_PM)
+			if (iHh > 11)
 				tod = "pm";
 			else
 				tod = "am";
-			if (iHh > TD_WD_D_M_Y_H_M_S_PM) {
-				iHh -= TD_WD_D_M_Y_H_M_S_PM;
+			if (iHh > 12) {
+				iHh -= 12;
 				sHh = Convert.ToString (iHh);
 			}
-			if (iHh < TD_WD_D_M_Y_H_M_S_HRS && iHh > 0)
+			if (iHh < 10 && iHh > 0)
 				sHh = " " + sHh;
 			s = sHh + ":" + sMm + ":" + sSs + " " + tod;
 			break;
@@ -379,49 +379,49 @@ public class TimeServer {
 		iSs2 = iDate2 [5];
 		
 		if (iY1 != iY2) {
-			tuType = 0;
+			tuType = TIU_YEARS;
 			td = iY1 - iY2;
 			tdiff.Add (td);
 			tdiff.Add (tuType);
 			return tdiff;
 		}
 		if (iM1 != iM2) {
-			tuType = 1;
+			tuType = TIU_MONTHS;
 			td = iM1 - iM2;
 			tdiff.Add (td);
 			tdiff.Add (tuType);
 			return tdiff;
 		}
 		if (iD1 != iD2) {
-			tuType = 2;
+			tuType = TIU_DAYS;
 			td = iD1 - iD2;
 			tdiff.Add (td);
 			tdiff.Add (tuType);
 			return tdiff;
 		}
 		if (iHs1 != iHs2) {
-			tuType = 3;
+			tuType = TIU_HOURS;
 			td = iHs1 - iHs2;
 			tdiff.Add (td);
 			tdiff.Add (tuType);
 			return tdiff;
 		}
 		if (iMs1 != iMs2) {
-			tuType = 4;
+			tuType = TIU_MINUTES;
 			td = iMs1 - iMs2;
 			tdiff.Add (td);
 			tdiff.Add (tuType);
 			return tdiff;
 		}
 		if (iSs1 != iSs2) {
-			tuType = 5;
+			tuType = TIU_SECONDS;
 			td = iSs1 - iSs2;
 			tdiff.Add (td);
 			tdiff.Add (tuType);
 			return tdiff;
 		}
 		
-		tuType = 5;
+		tuType = TIU_SECONDS;
 		td = 0;
 		
 		tdiff.Add (td);
@@ -457,56 +457,56 @@ public class TimeServer {
 		iCs2 = iDate2 [6];
 		
 		if (iY1 != iY2) {
-			tuType = 0;
+			tuType = TIU_YEARS;
 			td = iY1 - iY2;
 			tdiff[0] = td;
 			tdiff[1] = tuType;
 			return tdiff;
 		}
 		if (iM1 != iM2) {
-			tuType = 1;
+			tuType = TIU_MONTHS;
 			td = iM1 - iM2;
 			tdiff[0] = td;
 			tdiff[1] = tuType;
 			return tdiff;
 		}
 		if (iD1 != iD2) {
-			tuType = 2;
+			tuType = TIU_DAYS;
 			td = iD1 - iD2;
 			tdiff[0] = td;
 			tdiff[1] = tuType;
 			return tdiff;
 		}
 		if (iHs1 != iHs2) {
-			tuType = 3;
+			tuType = TIU_HOURS;
 			td = iHs1 - iHs2;
 			tdiff[0] = td;
 			tdiff[1] = tuType;
 			return tdiff;
 		}
 		if (iMs1 != iMs2) {
-			tuType = 4;
+			tuType = TIU_MINUTES;
 			td = iMs1 - iMs2;
 			tdiff[0] = td;
 			tdiff[1] = tuType;
 			return tdiff;
 		}
 		if (iSs1 != iSs2) {
-			tuType = 5;
+			tuType = TIU_SECONDS;
 			td = iSs1 - iSs2;
 			tdiff[0] = td;
 			tdiff[1] = tuType;
 			return tdiff;
 		}
 		if (iCs1 != iCs2) {
-			tuType = 6;//centiseconds
+			tuType = TIU_CENTISECONDS;
 			td = iCs1 - iCs2;
 			tdiff[0] = td;
 			tdiff[1] = tuType;
 			return tdiff;
 		}
 		
-		tuType = 6;
+		tuType = TIU_CENTISECONDS;
 		td = 0;
 		
 		tdiff[0] = td;
@@ -516,8 +516,7 @@ public class TimeServer {
 	//-------------------
 	public static int CentiSeconds(DTime dtime) {
 		int[] se = TimeServer.JdandHoursToYmdHmsC(dtime);
-		int se6 = se[6];
-		return se6;
+		return se[6];
 	}//CentiSeconds;
 	//------------------------------------------------------------------
 	public static double AdjustedTime(double time, double inc,
@@ -542,11 +541,11 @@ public class TimeServer {
 		ami = iDate [4];
 		asec = iDate [5];
 		switch (timeStepUnit) {
-		case 0:
+		case TIU_YEARS:
 			ay += (int)inc;
 			jd = TimeServer.YmdToJd(ay, am, ad);
 			break;
-		case 1:
+		case TIU_MONTHS:
 			am += (int)inc;
 			if (am > 11 || am < 0) {
 				dy = am / 12;
@@ -555,10 +554,10 @@ public class TimeServer {
 			}
 			jd = TimeServer.YmdToJd(ay, am, ad);
 			break;
-		case 2:
+		case TIU_DAYS:
 			jd = jd + (int)inc;
 			break;
-		case 3:
+		case TIU_HOURS:
 			ah = ah + (int)inc;
 			if (ah > 23 || ah < 0) {
 				dy = ah / 24;
@@ -566,7 +565,7 @@ public class TimeServer {
 				ah = ah % 24;
 			}
 			break;
-		case 4:
+		case TIU_MINUTES:
 			ami = ami + (int)inc;
 			if (ami > 59 || ami < 0) {
 				mon = ami / 60;
@@ -579,7 +578,7 @@ public class TimeServer {
 				}
 			}
 			break;
-		case 5:
+		case TIU_SECONDS:
 			asec = asec + (int)inc;
 			if (asec > 59 || asec < 0) {
 				int mi = asec / 60;
@@ -623,25 +622,25 @@ public class TimeServer {
 		
 		long n = 1;
 		switch (timeStepUnit) {
-		case 0:	//TIU_YEARS
+		case TIU_YEARS:
 			n = (long)(time / (interval * 365.25));
 			break;
-		case 1:	//TIU_MONTHS
+		case TIU_MONTHS:
 			n = (long)(time / 365.25 / (interval / 12.0));
 			break;
-		case 2: //TIU_DAYS
+		case TIU_DAYS:
 			n = (long)(time / interval);
 			break;
-		case 3: //TIU_HOURS
+		case TIU_HOURS:
 			n = (long)(time * 24 / interval);
 			break;
-		case 4: //TIU_MINUTES
+		case TIU_MINUTES:
 			n = (long)(time * 24 * 60 / interval);
 			break;
-		case 5: //TIU_SECONDS
+		case TIU_SECONDS:
 			n = (long)(time * 24 * 60 * 60 / interval);
 			break;
-		case 6: //TIU_CENTISECONDS
+		case TIU_CENTISECONDS:
 			n = (long)(time * 24 * 60 * 60 * 100 / interval);
 			break;
 			
@@ -659,12 +658,12 @@ public class TimeServer {
 		ymdhms [2] = iD [2];
 		double h24 = jdh.h24;
 		long hc = (long)Math.Round(h24 * 24d * 3600d * 100d);
-		long hr = (long)Math.Floor((double)(hc / 360000L));
+		long hr = hc / 360000L;
 		hc -= hr * 3600L * 100L;
-		long mi = (long)Math.Floor((double)(hc / 6000L));
+		long mi = hc / 6000L;
 		hc -= mi * 60L * 100L;
-		long se = (long)Math.Floor((double)(hc / 100L));
-		long cs = (long)Math.Round((double)(hc - se * 100L));
+		long se = hc / 100L;
+		long cs = hc - se * 100L;
 		
 		ymdhms [3] = (int)hr;
 		ymdhms [4] = (int)mi;
@@ -690,59 +689,53 @@ public class TimeServer {
 		int is_ = iD [5];
 		int ic = iD [6];
 		
-		if (timeStepUnit == 0) {
-			// TIU_YEARS
-			iy += (int)iinc;
+		if (timeStepUnit == TIU_YEARS) {
+			iy += iinc;
 			jd = (int)TimeServer.YmdToJd(iy, im, id);
-		} else if (timeStepUnit == 1) {
-			// TIU_MONTHS
-			im += (int)iinc;
+		} else if (timeStepUnit == TIU_MONTHS) {
+			im += iinc;
 			if (im > 11 || im < 0) {
-				int idy = (int)Math.Floor((double)(im / 12));
+				int idy = im / 12;
 				iy += idy;
 				im -= (idy * 12);
 			}
 			jd = (int)TimeServer.YmdToJd(iy, im, id);
 			
-		} else if (timeStepUnit == 2) {
-			// TIU_DAYS
+		} else if (timeStepUnit == TIU_DAYS) {
 			jd = jd + iinc;
 			
-		} else if (timeStepUnit == 3) {
-			// TIU_HOURS
-			ih += (int)iinc;
+		} else if (timeStepUnit == TIU_HOURS) {
+			ih += iinc;
 			if (ih > 23 || ih < 0) {
-				int idy = (int)Math.Floor((double)(ih / 24));
+				int idy = ih / 24;
 				jd += idy;
 				ih -= (idy * 24);
 			}
 			
-		} else if (timeStepUnit == 4) {
-			// TIU_MINUTES
-			imi += (int)iinc;
+		} else if (timeStepUnit == TIU_MINUTES) {
+			imi += iinc;
 			if (imi > 59 || imi < 0) {
-				int imo = (int)Math.Floor((double)(imi / 60));
+				int imo = imi / 60;
 				imi -= imo * 60;
 				ih += imo;
 				if (ih > 23) {
-					int idy = (int)Math.Floor((double)(ih / 24));
+					int idy = ih / 24;
 					jd += idy;
 					ih -= (idy * 24);
 				}
 			}
-		} else if (timeStepUnit == 5) {
-			// TIU_SECONDS
-			is_ += (int)iinc;
+		} else if (timeStepUnit == TIU_SECONDS) {
+			is_ += iinc;
 			if (is_ > 59 || is_ < 0) {
-				int imo = (int)Math.Floor((double)(is_ / 60));
+				int imo = is_ / 60;
 				is_ -= imo * 60;
 				imi += imo;
 				if (imi > 59) {
-					int imos = (int)Math.Floor((double)(imi / 60));
+					int imos = imi / 60;
 					imi -= imos * 60;
 					ih += imos;
 					if (ih > 23) {
-						int idy = (int)Math.Floor((double)(ih / 24));
+						int idy = ih / 24;
 						jd += idy;
 						ih -= (idy * 24);
 					}
@@ -750,23 +743,22 @@ public class TimeServer {
 				
 			}
 			
-		} else if (timeStepUnit == 6) {
-			// TIU_CENTISECONDS
-			ic += (int)iinc;
+		} else if (timeStepUnit == TIU_CENTISECONDS) {
+			ic += iinc;
 			if (ic > 99 || ic < 0) {
-				int ios = (int)Math.Floor((double)(ic / 100));
+				int ios = ic / 100;
 				ic -= ios * 100;
 				is_ += ios;
 				if (is_ > 59 || is_ < 0) {
-					int imo = (int)Math.Floor((double)(is_ / 60));
+					int imo = is_ / 60;
 					is_ -= imo * 60;
 					imi += imo;
 					if (imi > 59) {
-						int imos = (int)Math.Floor((double)(imi / 60));
+						int imos = imi / 60;
 						imi -= imos * 60;
 						ih += imos;
 						if (ih > 23) {
-							int idy = (int)Math.Floor((double)(ih / 24));
+							int idy = ih / 24;
 							jd += idy;
 							ih -= (idy * 24);
 						}
@@ -963,7 +955,7 @@ public class TimeServer {
 		string s = (std.ToUpper()).Trim();
 		int iTD = 0;
 		if (s.Equals("TD_Y")) {
-			iTD = 1; //TD_Y;
+			iTD = TD_Y;
 		} else if (s.Equals("TD_M_Y")) {
 			iTD = TD_M_Y;
 		} else if (s.Equals("TD_D_M_Y")) {
@@ -1076,79 +1068,79 @@ public class TimeServer {
 		string sCs = Convert.ToString(iCs);
 		string tod = "pm";
 		string s = string.Empty;
-		if (iMm < TD_WD_D_M_Y_H_M_S_HRS)
+		if (iMm < 10)
 			sMm = "0" + sMm;
-		if (iSs < TD_WD_D_M_Y_H_M_S_HRS) {
+		if (iSs < 10) {
 			sSs = "0" + sSs;
 		}
-		if (iCs < TD_WD_D_M_Y_H_M_S_HRS) {
+		if (iCs < 10) {
 			sCs = "0" + sCs;
 		}
 		switch (timeType) {
-		case 1://TD_Y
-		case 2://TD_M_Y
-		case 3://TD_D_M_Y
-		case 4://TD_WD_D_M_Y
+		case TD_Y:
+		case TD_M_Y:
+		case TD_D_M_Y:
+		case TD_WD_D_M_Y:
 			s = string.Empty;
 			break;
-		case 5://TD_D_M_Y_H_M_HRS
-		case 6://TD_WD_D_M_Y_H_M_HRS
-			if (iHh < TD_WD_D_M_Y_H_M_S_HRS)
+		case TD_D_M_Y_H_M_HRS:
+		case TD_WD_D_M_Y_H_M_HRS:
+			if (iHh < 10)
 				sHh = "0" + sHh;
 			s = sHh + ":" + sMm + " hrs";
 			break;
-		case 9://TD_D_M_Y_H_M_S_HRS
-		case 10://TD_WD_D_M_Y_H_M_S_HRS
-			if (iHh < TD_WD_D_M_Y_H_M_S_HRS)
+		case TD_D_M_Y_H_M_S_HRS:
+		case TD_WD_D_M_Y_H_M_S_HRS:
+			if (iHh < 10)
 				sHh = "0" + sHh;
 			s = sHh + ":" + sMm + ":" + sSs + " hrs";
 			break;
-		case 7://TD_D_M_Y_H_M_PM
-		case 8://TD_WD_D_M_Y_H_M_PM
+		case TD_D_M_Y_H_M_PM:
+		case TD_WD_D_M_Y_H_M_PM:
 			if (iHh == 0)
 				sHh = "12";
-			if (iHh > TD_D_M_Y_H_M_S_PM)
+			if (iHh > 11)
 				tod = "pm";
 			else
 				tod = "am";
-			if (iHh > TD_WD_D_M_Y_H_M_S_PM) {
-				iHh -= TD_WD_D_M_Y_H_M_S_PM;
+			if (iHh > 12) {
+				iHh -= 12;
 				sHh = string.Empty + iHh;
 			}
-			if (iHh < TD_WD_D_M_Y_H_M_S_HRS && iHh > 0)
+			if (iHh < 10 && iHh > 0)
 				sHh = " " + sHh;
 			s = sHh + ":" + sMm + " " + tod;
 			break;
-		case 11://TD_D_M_Y_H_M_S_PM
-		case 12://TD_WD_D_M_Y_H_M_S_PM
+		case TD_D_M_Y_H_M_S_PM:
+		case TD_WD_D_M_Y_H_M_S_PM:
 			if (iHh == 0)
 				sHh = "12";
-			if (iHh > TD_D_M_Y_H_M_S_PM)
+			if (iHh > 11)
 				tod = "pm";
 			else
 				tod = "am";
-			if (iHh > TD_WD_D_M_Y_H_M_S_PM) {
-				iHh -= TD_WD_D_M_Y_H_M_S_PM;
+			if (iHh > 12) {
+				iHh -= 12;
 				sHh = string.Empty + iHh;
 			}
-			if (iHh < TD_WD_D_M_Y_H_M_S_HRS && iHh > 0)
+			if (iHh < 10 && iHh > 0)
 				sHh = " " + sHh;
 			s = sHh + ":" + sMm + ":" + sSs + " " + tod;
 			break;
-		case 15://TD_D_M_Y_H_M_S_C_PM
-		case 16://TD_WD_D_M_Y_H_M_S_C_PM
+		case TD_D_M_Y_H_M_S_C_PM:
+		case TD_WD_D_M_Y_H_M_S_C_PM:
 			if (iHh == 0)
 				sHh = "12";
-			if (iHh > TD_D_M_Y_H_M_S_PM) { 
+			if (iHh > 11) { 
 				tod = "pm";
 			} else {
 				tod = "am";
 			}
-			if (iHh > TD_WD_D_M_Y_H_M_S_PM) {
-				iHh -= TD_WD_D_M_Y_H_M_S_PM;
+			if (iHh > 12) {
+				iHh -= 12;
 				sHh = string.Empty + iHh;
 			}
-			if (iHh < TD_WD_D_M_Y_H_M_S_HRS && iHh > 0) {
+			if (iHh < 10 && iHh > 0) {
 				sHh = " " + sHh;
 			}
 			s = sHh + ":" + sMm + ":" + sSs + ":" + sCs + " " + tod;
