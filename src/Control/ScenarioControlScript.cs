@@ -24,7 +24,7 @@ public class ScenarioControlScript : MonoBehaviour
     public int m_untilsecs = 86400;
     public int m_UTMx, m_UTMy, m_range;
 
-    // node type codes; 6, 12, 20, 21, 22 and 25 are those that ThingTrainViewer switches on
+    // node type codes; ThingTrainViewer switches on those of the nodes that the wheels drive
     public const int NODE_MODEL = 0;
     public const int NODE_T_UTM_RY_HEADING = 1;
     public const int NODE_T_RY = 2;
@@ -556,7 +556,7 @@ public class ScenarioControlScript : MonoBehaviour
             {
                 label(ref y, train.m_name + ": regulator " + train.m_regulator + ", reverser " + train.m_reverser + ", brake " + train.m_brake);
                 label(ref y, string.Format(CultureInfo.InvariantCulture, "speed {0:0.00} mph, distance {1:0.0} m, water {2:0.0} lb/min",
-                    train.m_trainstatevmanual[0, 9] / Utilities.METRES_PER_SECOND_PER_MPH, train.m_trainstatevmanual[0, 22], train.m_waterrate_lbspermin));
+                    train.m_trainstatevmanual[0, Thing.MANUAL_SPEED] / Utilities.METRES_PER_SECOND_PER_MPH, train.m_trainstatevmanual[0, Thing.MANUAL_DISTANCE], train.m_waterrate_lbspermin));
                 if (train.m_manual_wheelslipping)
                 {
                     label(ref y, "WHEEL SLIP");

@@ -222,7 +222,7 @@ public class ScenarioLoader : System.Object
 			XmlNode manualnode		 = nodelistKeyFrame.Item (i);
 			ThingTrainViewer manualtrain = getScenarioTrain(manualnode);
 			if(manualtrain == null) continue;
-			manualtrain.m_itype = 6;
+			manualtrain.m_itype = Thing.TYPE_TRAIN;
 			
 			scenario.m_manualtrain = manualtrain;
 			manualtrain.m_scenario = scenario;

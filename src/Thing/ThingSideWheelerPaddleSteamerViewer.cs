@@ -162,41 +162,41 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 		// get the first state.  This is the only state that exists in manual control mode.
 
 		double[] nrt_rx_ry_rz = getnoderow(kf, m_nnode_T_UTM_RY_HEADING);
-		m_statevmanual[0] = nrt_rx_ry_rz[TX];
-		m_statevmanual[1] = nrt_rx_ry_rz[TY];
-		m_statevmanual[2] = nrt_rx_ry_rz[TZ];
-		m_statevmanual[3] = nrt_rx_ry_rz[ROT];
+		m_statevmanual[MANUAL_TX] = nrt_rx_ry_rz[TX];
+		m_statevmanual[MANUAL_TY] = nrt_rx_ry_rz[TY];
+		m_statevmanual[MANUAL_TZ] = nrt_rx_ry_rz[TZ];
+		m_statevmanual[MANUAL_RY] = nrt_rx_ry_rz[ROT];
 
 		double[] boatroll = getnoderow(kf, m_nnode_RZ);
-		m_statevmanual[8] = boatroll[ROT];
+		m_statevmanual[MANUAL_RZ] = boatroll[ROT];
 		// x scale is all boat.  turning circle uses half of this distance
 		// y scale is front to back of boat.
 
 		double[] boatscale = getnoderow(kf, m_nnode_RX_S);
-		m_statevmanual[4] = boatscale[ROT];
-		m_statevmanual[5] = boatscale[SX];
-		m_statevmanual[6] = boatscale[SY];
-		m_statevmanual[7] = boatscale[SZ];
+		m_statevmanual[MANUAL_RX] = boatscale[ROT];
+		m_statevmanual[MANUAL_SX] = boatscale[SX];
+		m_statevmanual[MANUAL_SY] = boatscale[SY];
+		m_statevmanual[MANUAL_SZ] = boatscale[SZ];
 
 		double[] portwheel = getnoderow(kf, m_nnode_PortWheelT_RY);
-		m_statevmanual[12] = portwheel[TX];
-		m_statevmanual[13] = portwheel[TY];
-		m_statevmanual[14] = portwheel[TZ];
-		m_statevmanual[15] = portwheel[ROT];
+		m_statevmanual[MANUAL_T_RY_PORT_TX] = portwheel[TX];
+		m_statevmanual[MANUAL_T_RY_PORT_TY] = portwheel[TY];
+		m_statevmanual[MANUAL_T_RY_PORT_TZ] = portwheel[TZ];
+		m_statevmanual[MANUAL_T_RY_PORT_RY] = portwheel[ROT];
 
 		double[] portwheelrotation = getnoderow(kf, m_nnode_PortWheelRX);
-		m_statevmanual[11] = portwheelrotation[ROT];
+		m_statevmanual[MANUAL_PORT_RX] = portwheelrotation[ROT];
 
 		double[] starboardwheel = getnoderow(kf, m_nnode_StarboardWheelT_RY);
-		m_statevmanual[16] = starboardwheel[TX];
-		m_statevmanual[17] = starboardwheel[TY];
-		m_statevmanual[18] = starboardwheel[TZ];
-		m_statevmanual[19] = starboardwheel[ROT];
+		m_statevmanual[MANUAL_T_RY_STARBOARD_TX] = starboardwheel[TX];
+		m_statevmanual[MANUAL_T_RY_STARBOARD_TY] = starboardwheel[TY];
+		m_statevmanual[MANUAL_T_RY_STARBOARD_TZ] = starboardwheel[TZ];
+		m_statevmanual[MANUAL_T_RY_STARBOARD_RY] = starboardwheel[ROT];
 
 		double[] starboardwheelrotation = getnoderow(kf, m_nnode_StarboardWheelRX);
-		m_statevmanual[10] = starboardwheelrotation[ROT];
+		m_statevmanual[MANUAL_STARBOARD_RX] = starboardwheelrotation[ROT];
 
-		m_statevmanual[9] = 0;
+		m_statevmanual[MANUAL_SPEED] = 0;
 
 		initialiseManualStateBowwave(kf);
 
@@ -208,12 +208,12 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 		}
 		if (m_hasrudder) {
 			double[] rudder = getnoderow(kf, m_nnode_RudderT_RZ);
-			m_statevmanual[20] = rudder[TX];
-			m_statevmanual[21] = rudder[TY];
-			m_statevmanual[22] = rudder[TZ];
-			m_statevmanual[23] = rudder[ROT];
+			m_statevmanual[MANUAL_RUDDER_TX] = rudder[TX];
+			m_statevmanual[MANUAL_RUDDER_TY] = rudder[TY];
+			m_statevmanual[MANUAL_RUDDER_TZ] = rudder[TZ];
+			m_statevmanual[MANUAL_RUDDER_RZ] = rudder[ROT];
 			double[] rudderrot = getnoderow(kf, m_nnode_RudderRX_U3D_REVERSE);
-			m_statevmanual[24] = rudderrot[ROT];
+			m_statevmanual[MANUAL_RUDDER_RX] = rudderrot[ROT];
 		}
 
 		return true;
@@ -230,11 +230,11 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 		double dt, long nsecs, double f) {
 
 		int i3Dthingnode = m_nnode_T_UTM_RY_HEADING;
-		double x = m_statevmanual[0];
-		double y = m_statevmanual[1];
-		double z = m_statevmanual[2];
-		double hdg = m_statevmanual[3];
-		double speed = m_statevmanual[9];
+		double x = m_statevmanual[MANUAL_TX];
+		double y = m_statevmanual[MANUAL_TY];
+		double z = m_statevmanual[MANUAL_TZ];
+		double hdg = m_statevmanual[MANUAL_RY];
+		double speed = m_statevmanual[MANUAL_SPEED];
 		ShipAttributes shipat = m_shipattributes;
 		double maxkn = shipat.m_acc;
 		double knotsperseconddec = shipat.m_dec;
@@ -298,19 +298,19 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 
 
 		// record the state for the next call
-		m_statevmanual[0] = x1;
-		m_statevmanual[1] = y1;
-		m_statevmanual[2] = z1;
-		m_statevmanual[3] = h1;
-		m_statevmanual[9] = speedkt;
+		m_statevmanual[MANUAL_TX] = x1;
+		m_statevmanual[MANUAL_TY] = y1;
+		m_statevmanual[MANUAL_TZ] = z1;
+		m_statevmanual[MANUAL_RY] = h1;
+		m_statevmanual[MANUAL_SPEED] = speedkt;
 
 		// to avoid loss of significance when small numbers are subtracted
 		// from big ones, the coordinates are converted on the fly to metres
 		// from the scenario minimum.
-		double x1m = (m_statevmanual[0] - m_scenario.m_minUTM_x);
-		double y1m = (m_statevmanual[1] - m_scenario.m_minUTM_y);
-		double z1m = m_statevmanual[2];
-		double h1m = m_statevmanual[3];
+		double x1m = (m_statevmanual[MANUAL_TX] - m_scenario.m_minUTM_x);
+		double y1m = (m_statevmanual[MANUAL_TY] - m_scenario.m_minUTM_y);
+		double z1m = m_statevmanual[MANUAL_TZ];
+		double h1m = m_statevmanual[MANUAL_RY];
 		// move the boat
 		float tx, ty, tz;
 		tx = (float)x1m;
@@ -364,17 +364,17 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 
 
 		// boat roll
-		double br = m_statevmanual[8];
+		double br = m_statevmanual[MANUAL_RZ];
 		go = p3Dnodes[m_nnode_RZ];
 		go.transform.localRotation = UnityEngine.Quaternion.Euler(0, 0, (float)br);
 
 		// 3d x scale
 		// x scale is all boat.  turning circle uses half of this distance
 		// y scale is front to back of boat.
-		double rx3dmodel = m_statevmanual[4];
-		double sx3dmodel = m_statevmanual[5];
-		double sy3dmodel = m_statevmanual[6];
-		double sz3dmodel = m_statevmanual[7];
+		double rx3dmodel = m_statevmanual[MANUAL_RX];
+		double sx3dmodel = m_statevmanual[MANUAL_SX];
+		double sy3dmodel = m_statevmanual[MANUAL_SY];
+		double sz3dmodel = m_statevmanual[MANUAL_SZ];
 		go = p3Dnodes[m_nnode_RX_S];
 		go.transform.localRotation = UnityEngine.Quaternion.Euler(-(float)rx3dmodel, 0, 0);
 		Vector3 vs = v3d_S[m_nnode_RX_S];
@@ -384,10 +384,10 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 		go.transform.localScale = vs;
 
 		// 3d portwheel translate y
-		double portwheelptz = m_statevmanual[15];
-		double portwheelptx = m_statevmanual[12];
-		double portwheelpty = m_statevmanual[13];
-		double portwheelptz3d = m_statevmanual[14];
+		double portwheelptz = m_statevmanual[MANUAL_T_RY_PORT_RY];
+		double portwheelptx = m_statevmanual[MANUAL_T_RY_PORT_TX];
+		double portwheelpty = m_statevmanual[MANUAL_T_RY_PORT_TY];
+		double portwheelptz3d = m_statevmanual[MANUAL_T_RY_PORT_TZ];
 		go = p3Dnodes[m_nnode_PortWheelT_RY];
 		Vector3 v3 = v3d_T[m_nnode_PortWheelT_RY];
 		v3.x = (float)portwheelptx;
@@ -398,19 +398,19 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 
 		// 3d portwheel rotate x
 		double rotate = m_shipattributes.m_wheelrotationspeedfactor;
-		double pwrx = rotate * m_statevmanual[9] * dt;
-		double portwheelrx = m_statevmanual[11];
+		double pwrx = rotate * m_statevmanual[MANUAL_SPEED] * dt;
+		double portwheelrx = m_statevmanual[MANUAL_PORT_RX];
 		portwheelrx += pwrx;
 		portwheelrx %= 360 * 10;
-		m_statevmanual[11] = portwheelrx;
+		m_statevmanual[MANUAL_PORT_RX] = portwheelrx;
 		go = p3Dnodes[m_nnode_PortWheelRX];
 		go.transform.localRotation = UnityEngine.Quaternion.Euler((float)portwheelrx, 0, 0);
 
 		// 3d starboardwheel translate y
-		double starboardwheelptz = m_statevmanual[19];
-		double starboardwheelptx = m_statevmanual[16];
-		double starboardwheelpty = m_statevmanual[17];
-		double starboardwheelptz3d = m_statevmanual[18];
+		double starboardwheelptz = m_statevmanual[MANUAL_T_RY_STARBOARD_RY];
+		double starboardwheelptx = m_statevmanual[MANUAL_T_RY_STARBOARD_TX];
+		double starboardwheelpty = m_statevmanual[MANUAL_T_RY_STARBOARD_TY];
+		double starboardwheelptz3d = m_statevmanual[MANUAL_T_RY_STARBOARD_TZ];
 		go = p3Dnodes[m_nnode_StarboardWheelT_RY];
 		v3 = v3d_T[m_nnode_StarboardWheelT_RY];
 		v3.x = (float)starboardwheelptx;
@@ -420,25 +420,25 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 		go.transform.localRotation = UnityEngine.Quaternion.Euler(0, (float)starboardwheelptz, 0);
 
 		// 3d starboardwheel rotate x
-		double srx = rotate * m_statevmanual[9] * dt;
-		double starboardwheelrx = m_statevmanual[10];
+		double srx = rotate * m_statevmanual[MANUAL_SPEED] * dt;
+		double starboardwheelrx = m_statevmanual[MANUAL_STARBOARD_RX];
 		starboardwheelrx -= srx;
 		starboardwheelrx %= 360 * 10;
-		m_statevmanual[10] = starboardwheelrx;
+		m_statevmanual[MANUAL_STARBOARD_RX] = starboardwheelrx;
 		go = p3Dnodes[m_nnode_StarboardWheelRX];
 		go.transform.localRotation = UnityEngine.Quaternion.Euler((float)starboardwheelrx, 0, 0);
 
 
 		// rudder y axis
 		if (m_hasrudder) {
-			double rudptz = m_statevmanual[23];
-			double rudptx = m_statevmanual[20];
-			double rudpty = m_statevmanual[21];
-			double rudptz3d = m_statevmanual[22];
+			double rudptz = m_statevmanual[MANUAL_RUDDER_RZ];
+			double rudptx = m_statevmanual[MANUAL_RUDDER_TX];
+			double rudpty = m_statevmanual[MANUAL_RUDDER_TY];
+			double rudptz3d = m_statevmanual[MANUAL_RUDDER_TZ];
 			go = p3Dnodes[m_nnode_RudderT_RZ];
 			go.transform.localPosition = new UnityEngine.Vector3((float)rudptx, (float)rudpty, (float)rudptz3d);
 			go.transform.localRotation = UnityEngine.Quaternion.Euler(0, 0, (float)rudptz);
-			m_statevmanual[24] = m_rudder * 3;
+			m_statevmanual[MANUAL_RUDDER_RX] = m_rudder * 3;
 			go = p3Dnodes[m_nnode_RudderRX_U3D_REVERSE];
 			go.transform.localRotation = UnityEngine.Quaternion.Euler(-(float)m_rudder * 3, 0, 0);
 		}

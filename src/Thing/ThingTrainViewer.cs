@@ -69,12 +69,12 @@ public class ThingTrainViewer : Thing
             return;
         }
         //check for end of route
-        double S = m_trainstatevmanual[0, 22];
+        double S = m_trainstatevmanual[0, MANUAL_DISTANCE];
         if (S >= m_trainroute.m_S)
         {
             return;
         }
-        double v = m_trainstatevmanual[0, 9];
+        double v = m_trainstatevmanual[0, MANUAL_SPEED];
         double deltas = v * dt;
         double regulator = m_regulator / m_regulatormax;
         double reverser = m_reverser / m_reversermax;
@@ -171,21 +171,21 @@ public class ThingTrainViewer : Thing
 
         if (m_manual_wheelslipping)
         {
-            m_trainstatevmanual[0, 9] = v;
+            m_trainstatevmanual[0, MANUAL_SPEED] = v;
         }
         else
         {
-            m_trainstatevmanual[0, 9] = vnew;
+            m_trainstatevmanual[0, MANUAL_SPEED] = vnew;
         }
 
         double Snew = S + deltas;
-        m_trainstatevmanual[0, 22] = Snew;
+        m_trainstatevmanual[0, MANUAL_DISTANCE] = Snew;
 
         double waterconsumed0 /*lb/hr*/ = (0.002088 * tractiveefforttemp + 0.0183) * m_manual_WaterConsumed0 * vmph;
         
         double waterconsumed = waterconsumed0 * dt;
-        m_trainstatevmanual[0, 18] = waterconsumed0 * 60d;
-        m_waterrate_lbspermin = m_trainstatevmanual[0, 18];
+        m_trainstatevmanual[0, MANUAL_WATER_CONSUMED] = waterconsumed0 * 60d;
+        m_waterrate_lbspermin = m_trainstatevmanual[0, MANUAL_WATER_CONSUMED];
         for (int i = 0; i < m_thingcomponents.Length; i++)
         {
             ThingComponentViewer tc = m_thingcomponents[i];
@@ -193,11 +193,11 @@ public class ThingTrainViewer : Thing
 
             double distancefromfront = System.Math.Abs(tc.m_distancefromfront);
             int nnode_T_UTM_RY_HEADING = tc.m_nnode_T_UTM_RY_HEADING;
-            double Ttrain = m_trainstatevmanual[i, 0]; //metres
-            double Ctrain = m_trainstatevmanual[i, 1]; //metres
-            double RZold = m_trainstatevmanual[i, 8];
-            double RXold = m_trainstatevmanual[i, 4];
-            double RXdrivingwheelsold = m_trainstatevmanual[i, 10];
+            double Ttrain = m_trainstatevmanual[i, MANUAL_TX]; //metres
+            double Ctrain = m_trainstatevmanual[i, MANUAL_TY]; //metres
+            double RZold = m_trainstatevmanual[i, MANUAL_RZ];
+            double RXold = m_trainstatevmanual[i, MANUAL_RX];
+            double RXdrivingwheelsold = m_trainstatevmanual[i, MANUAL_DRIVINGWHEEL];
             double S1train = Snew - distancefromfront;
             double[] arrPositionTrain = null;
             if (S1train >= 0d)
@@ -255,17 +255,15 @@ public class ThingTrainViewer : Thing
                 double tenderdistancefromfront = System.Math.Abs(tc.m_tenderdistancefromfront);
                 if (tenderdistancefromfront > m_trainroute.m_Strainspace)
                 {
-                    double LL = m_L;
-                    int LL2 = (int)System.Math.Round(LL);
                     return;
                 }
                 double Ls = 4d;
                 double S1tenderintrain = Snew - tenderdistancefromfront;
                 double[] arrPositions = m_trainroute.getPosition(S1tenderintrain, Ls);
-                double xback = m_trainstatevmanual[i, 14];
-                double ybacktemp = m_trainstatevmanual[i, 15];
-                double zbackold = m_trainstatevmanual[i, 16];
-                m_trainstatevmanual[i, 17] = arrPositions[3];
+                double xback = m_trainstatevmanual[i, MANUAL_TENDER_TX];
+                double ybacktemp = m_trainstatevmanual[i, MANUAL_TENDER_TY];
+                double zbackold = m_trainstatevmanual[i, MANUAL_TENDER_TZ];
+                m_trainstatevmanual[i, MANUAL_TENDER_HEADING] = arrPositions[3];
                 double deltaheadingtender = headingdegnew - arrPositions[3];
                 m_scenarioviewer.instant_node_t_ry_u3d_reverse(tc.m_nnode_tenderrotation,
                     xback, ybacktemp, zbackold, deltaheadingtender);
@@ -284,10 +282,10 @@ public class ThingTrainViewer : Thing
 
             if (tc.m_nnode_trailingwheels > -1)
             {
-                double RXtrailingwheelsp = m_trainstatevmanual[i, 11];
+                double RXtrailingwheelsp = m_trainstatevmanual[i, MANUAL_TRAILINGWHEEL];
                 double deltaangle_trailingwheels = -(deltas * tc.m_Ktrailingwheels);
                 double RXtrailingwheelsnew = RXtrailingwheelsp + deltaangle_trailingwheels;
-                m_trainstatevmanual[i, 11] = RXtrailingwheelsnew;
+                m_trainstatevmanual[i, MANUAL_TRAILINGWHEEL] = RXtrailingwheelsnew;
                 m_scenarioviewer.instant_node_rx(tc.m_nnode_trailingwheels, RXtrailingwheelsnew);
             }
 
@@ -311,10 +309,10 @@ public class ThingTrainViewer : Thing
 
             if (tc.m_nnode_leadingwheels > -1)
             {
-                double RXleadingwheelsp = m_trainstatevmanual[i, 12];
+                double RXleadingwheelsp = m_trainstatevmanual[i, MANUAL_LEADINGWHEEL];
                 double deltaangle_leadingwheels = -(deltas * tc.m_Kleadingwheels);
                 double RXleadingwheelsnew = RXleadingwheelsp + deltaangle_leadingwheels;
-                m_trainstatevmanual[i, 12] = RXleadingwheelsnew;
+                m_trainstatevmanual[i, MANUAL_LEADINGWHEEL] = RXleadingwheelsnew;
                 m_scenarioviewer.instant_node_rx(tc.m_nnode_leadingwheels, RXleadingwheelsnew);
 
                 NodeRecordNew nodesdrivenbyleadingwheels = nodetable.m_noderecords[tc.m_nnode_leadingwheels];
@@ -329,11 +327,11 @@ public class ThingTrainViewer : Thing
                         int nodetype = m_scenarioviewer.m_intnodetypes[nntarg];
                         switch (nodetype)
                         {
-                            case 20: // RX
-                            case 25: // LOCO_COMMON_16_PJ_RX
+                            case ScenarioControlScript.NODE_RX:
+                            case ScenarioControlScript.NODE_LOCO_COMMON_16_PJ_RX:
                                 m_scenarioviewer.driven_node_rx(nntarg, RXleadingwheelsnew, drivenfunctiontype, drivenparameters);
                                 break;
-                            case 6: // RZ
+                            case ScenarioControlScript.NODE_RZ:
                                 double[] RZval = null;
                                 if (nodedriven.m_codrivernodes != null)
                                 {
@@ -346,8 +344,8 @@ public class ThingTrainViewer : Thing
                                         NodeRecordNew noderecord = nodetable.m_noderecords[nncornode];
                                         double ival = 0;
                                         if (noderecord.m_nodetype.Equals("RZ"))
-                                        { ival = m_scenario.m_nodedoubles[(nncornode), 0]; }
-                                        RZval[(1 + k)] = ival;
+                                        { ival = m_scenario.m_nodedoubles[nncornode, 0]; }
+                                        RZval[1 + k] = ival;
                                     }
                                 }
                                 else
@@ -358,13 +356,13 @@ public class ThingTrainViewer : Thing
                                 }
                                 m_scenarioviewer.driven_node_rz(nntarg, RZval, drivenfunctiontype, drivenparameters);
                                 break;
-                            case 22: // RX_S
+                            case ScenarioControlScript.NODE_RX_S:
                                 m_scenarioviewer.driven_node_sx(nntarg, RXleadingwheelsnew, drivenfunctiontype, drivenparameters);
                                 break;
-                            case 21: // S
+                            case ScenarioControlScript.NODE_S:
                                 m_scenarioviewer.driven_node_s(nntarg, RXleadingwheelsnew, drivenfunctiontype, drivenparameters);
                                 break;
-                            case 12: // T
+                            case ScenarioControlScript.NODE_T:
                                 double[] Tval = null;
                                 if (nodedriven.m_codrivernodes != null)
                                 {
@@ -377,8 +375,8 @@ public class ThingTrainViewer : Thing
                                         NodeRecordNew noderecord = nodetable.m_noderecords[nncornode];
                                         double ival = 0;
                                         if (noderecord.m_nodetype.Equals("RZ"))
-                                        { ival = m_scenario.m_nodedoubles[(nncornode), 0]; }
-                                        Tval[(1 + k)] = ival;
+                                        { ival = m_scenario.m_nodedoubles[nncornode, 0]; }
+                                        Tval[1 + k] = ival;
                                     }
                                 }
                                 else
@@ -398,37 +396,32 @@ public class ThingTrainViewer : Thing
             if (tc.m_nnode_reversingshaftassemblyRZ > -1)
             {
                 int nnode_reversingshaft = tc.m_nnode_reversingshaftassemblyRZ;
-                m_trainstatevmanual[i, 23] = -2.5 * m_reverser;
-                double RZreversingshaft = m_trainstatevmanual[i, 23];
+                m_trainstatevmanual[i, MANUAL_REVERSER_RZ] = -2.5 * m_reverser;
+                double RZreversingshaft = m_trainstatevmanual[i, MANUAL_REVERSER_RZ];
                 GameObject reversingshaft = p3Dnodes[nnode_reversingshaft];
                 reversingshaft.transform.localRotation = Quaternion.Euler(0f, 0f, (float)RZreversingshaft);
                 m_scenario.m_nodedoubles[nnode_reversingshaft, 0] = RZreversingshaft;
             }
 
-            m_trainstatevmanual[i, 0] = Ttrainnew;
-            m_trainstatevmanual[i, 1] = Ctrainnew;
-            m_trainstatevmanual[i, 2] = Htrainnew;
-            m_trainstatevmanual[i, 3] = headingdegnew;
-            m_trainstatevmanual[i, 21] = pitch;
-            m_trainstatevmanual[i, 8] = RZnew;
-            m_trainstatevmanual[i, 4] = RXnew;
-            m_trainstatevmanual[i, 10] = RXdrivingwheelsnew;
+            m_trainstatevmanual[i, MANUAL_TX] = Ttrainnew;
+            m_trainstatevmanual[i, MANUAL_TY] = Ctrainnew;
+            m_trainstatevmanual[i, MANUAL_TZ] = Htrainnew;
+            m_trainstatevmanual[i, MANUAL_RY] = headingdegnew;
+            m_trainstatevmanual[i, MANUAL_PITCH] = pitch;
+            m_trainstatevmanual[i, MANUAL_RZ] = RZnew;
+            m_trainstatevmanual[i, MANUAL_RX] = RXnew;
+            m_trainstatevmanual[i, MANUAL_DRIVINGWHEEL] = RXdrivingwheelsnew;
             if (tc.m_nbogies != 0)
             {
-                m_trainstatevmanual[i, 19] = RXstrtnew;
-                m_trainstatevmanual[i, 20] = RXendnew;
+                m_trainstatevmanual[i, MANUAL_BOGIE1_ANGLE] = RXstrtnew;
+                m_trainstatevmanual[i, MANUAL_BOGIE2_ANGLE] = RXendnew;
             }
 
 
-            double Tx = m_trainstatevmanual[i, 0] - m_scenario.m_minUTM_x;
-            double Cy = m_trainstatevmanual[i, 1] - m_scenario.m_minUTM_y;
-            double Hz = m_trainstatevmanual[i, 2];
-            double heading = m_trainstatevmanual[i, 3];
-            double Txnodenew = Tx;
-            double Czvaluenew = Hz;
-            double Syvaluenew = Cy;
-            double RYvaluenew = heading;
-            double Hvaluenew = RYvaluenew;
+            double Tx = m_trainstatevmanual[i, MANUAL_TX] - m_scenario.m_minUTM_x;
+            double Cy = m_trainstatevmanual[i, MANUAL_TY] - m_scenario.m_minUTM_y;
+            double Hz = m_trainstatevmanual[i, MANUAL_TZ];
+            double Hvaluenew = m_trainstatevmanual[i, MANUAL_RY];
             if (Hvaluenew < 0d)
             {
                 Hvaluenew = Hvaluenew + 360d;
@@ -440,20 +433,19 @@ public class ThingTrainViewer : Thing
                     Hvaluenew = Hvaluenew - 360d;
                 }
             }
-            double Hvaluenewplus90 = Hvaluenew - 90d;
-            m_scenarioviewer.instant_node_t_utm_ry_heading(nnode_T_UTM_RY_HEADING, Txnodenew,
-                Czvaluenew, Syvaluenew, Hvaluenewplus90);
+            m_scenarioviewer.instant_node_t_utm_ry_heading(nnode_T_UTM_RY_HEADING, Tx,
+                Hz, Cy, Hvaluenew - 90d);
 
-            double RZ = m_trainstatevmanual[i, 21];
+            double RZ = m_trainstatevmanual[i, MANUAL_PITCH];
             m_scenarioviewer.instant_node_rz(tc.m_nnode_RZ, RZ);
 
 
-            double rxvalue1 = m_trainstatevmanual[i, 4];
-            double rxvalue2 = m_trainstatevmanual[i, 5];
-            double rxvalue3 = m_trainstatevmanual[i, 6];
-            double rxvalue4 = m_trainstatevmanual[i, 7];
-            m_scenarioviewer.instant_node_rx_s(tc.m_nnode_RX_S, rxvalue1, rxvalue2
-                , rxvalue3, rxvalue4);
+            double rxvalue = m_trainstatevmanual[i, MANUAL_RX];
+            double sxvalue = m_trainstatevmanual[i, MANUAL_SX];
+            double syvalue = m_trainstatevmanual[i, MANUAL_SY];
+            double szvalue = m_trainstatevmanual[i, MANUAL_SZ];
+            m_scenarioviewer.instant_node_rx_s(tc.m_nnode_RX_S, rxvalue, sxvalue
+                , syvalue, szvalue);
 
 
             double rxxvalue = RXdrivingwheelsnew;
@@ -473,11 +465,11 @@ public class ThingTrainViewer : Thing
                     int nodetype = m_scenarioviewer.m_intnodetypes[nntarg];
                     switch (nodetype)
                     {
-                        case 20: // RX
-                        case 25: // LOCO_COMMON_16_PJ_RX
+                        case ScenarioControlScript.NODE_RX:
+                        case ScenarioControlScript.NODE_LOCO_COMMON_16_PJ_RX:
                             m_scenarioviewer.driven_node_rx(nntarg, rxxvalue, drivenfunctiontype, drivenparameters);
                             break;
-                        case 6: // RZ
+                        case ScenarioControlScript.NODE_RZ:
                             double[] RZval = null;
                             if (nodedriven.m_codrivernodes != null)
                             {
@@ -490,8 +482,8 @@ public class ThingTrainViewer : Thing
                                     NodeRecordNew noderecord = nodetable.m_noderecords[nncornode];
                                     double ival = 0;
                                     if (noderecord.m_nodetype.Equals("RZ"))
-                                    { ival = m_scenario.m_nodedoubles[(nncornode), 0]; }
-                                    RZval[(1 + k)] = ival;
+                                    { ival = m_scenario.m_nodedoubles[nncornode, 0]; }
+                                    RZval[1 + k] = ival;
                                 }
                             }
                             else
@@ -502,13 +494,13 @@ public class ThingTrainViewer : Thing
                             }
                             m_scenarioviewer.driven_node_rz(nntarg, RZval, drivenfunctiontype, drivenparameters);
                             break;
-                        case 22: // RX_S
+                        case ScenarioControlScript.NODE_RX_S:
                             m_scenarioviewer.driven_node_sx(nntarg, rxxvalue, drivenfunctiontype, drivenparameters);
                             break;
-                        case 21: // S
+                        case ScenarioControlScript.NODE_S:
                             m_scenarioviewer.driven_node_s(nntarg, rxxvalue, drivenfunctiontype, drivenparameters);
                             break;
-                        case 12: // T
+                        case ScenarioControlScript.NODE_T:
                             double[] Tval = null;
                             if (nodedriven.m_codrivernodes != null)
                             {
@@ -521,8 +513,8 @@ public class ThingTrainViewer : Thing
                                     NodeRecordNew noderecord = m_scenario.m_nodetable.m_noderecords[nncornode];
                                     double ival = 0;
                                     if (noderecord.m_nodetype.Equals("RZ"))
-                                    { ival = m_scenario.m_nodedoubles[(nncornode), 0]; }
-                                    Tval[(1 + k)] = ival;
+                                    { ival = m_scenario.m_nodedoubles[nncornode, 0]; }
+                                    Tval[1 + k] = ival;
                                 }
                             }
                             else
