@@ -22,19 +22,19 @@ public class Utilities3DLoco
         switch (deltadeg)
         {
             case 0:
-                alpha = (double)(Math.PI / 2) - thetarad - gammarad;
+                alpha = Math.PI / 2 - thetarad - gammarad;
                 break;  // presumably 
             case 90:
-                alpha = (double)(Math.PI) + thetarad + gammarad;
+                alpha = Math.PI + thetarad + gammarad;
                 break;  // presumably      
             case 120:
-                alpha = (double)(5 * (Math.PI / 6)) - innerAngle;
+                alpha = 5 * (Math.PI / 6) - innerAngle;
                 break;  // I'm not sure
             case 180:
-                alpha = (double)(Math.PI / 2) + thetarad + gammarad;
+                alpha = Math.PI / 2 + thetarad + gammarad;
                 break;  // I'm not sure
             case 240:
-                alpha = (double)(Math.PI / 6) - innerAngle;
+                alpha = Math.PI / 6 - innerAngle;
                 break;
             case 270:
                 // I'm not sure gamma is a right angle  beta = gamma + theta
@@ -43,12 +43,12 @@ public class Utilities3DLoco
         }
 
         // As deltaX gets smaller [to the left of delta of 180 -> 0; 270 -> 90] then alpha must get larger.
-        double beta = (double)Math.Asin(R * Math.Sin(alpha) / T);
+        double beta = Math.Asin(R * Math.Sin(alpha) / T);
 
         // as alpha gets larger beta gets smaller.
         // we have to measure the rest of the angle inscribed in the triangle,
         // because the camera takes angles from alpha (on the positive x axis
-        double gamma = (double)(Math.PI) - beta - alpha;
+        double gamma = Math.PI - beta - alpha;
 
         //rotational angles at each delta
         // These are a little counterintuitive, because a Math.Cos(angle) = an x location and so 
