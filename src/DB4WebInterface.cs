@@ -248,14 +248,14 @@ public class DB4WebInterface
         string str = strin.Trim();
         string[] tokens = Regex.Split(str, @"\s+");
         int numframes = 0;
-        int numoperframe = 0;
-        int perframestatesperlocomotive = 0;
+        int numnodes = 0;
+        int numdoubles = 0;
         UtilitiesNumber.TryToParseInt(tokens[0], out numframes);
-        UtilitiesNumber.TryToParseInt(tokens[1], out numoperframe);
-        UtilitiesNumber.TryToParseInt(tokens[2], out perframestatesperlocomotive);
+        UtilitiesNumber.TryToParseInt(tokens[1], out numnodes);
+        UtilitiesNumber.TryToParseInt(tokens[2], out numdoubles);
 
         int ntokens = tokens.Length;
-        int arraylength = numframes * numoperframe * perframestatesperlocomotive + 3;
+        int arraylength = numframes * numnodes * numdoubles + 3;
         double[] doubles = new double[arraylength];
         
         for (int ii = 0; ii < arraylength; ii++)
@@ -263,9 +263,9 @@ public class DB4WebInterface
             doubles[ii] = -99;
         }
         doubles[0] = numframes; 
-        doubles[1] = numoperframe;
-        doubles[2] = perframestatesperlocomotive;
-        ScenarioControlScript.DebugPrintLn("numframes = " + numframes + " numnodes = " + numoperframe + " numdoubles = " + perframestatesperlocomotive);
+        doubles[1] = numnodes;
+        doubles[2] = numdoubles;
+        ScenarioControlScript.DebugPrintLn("numframes = " + numframes + " numnodes = " + numnodes + " numdoubles = " + numdoubles);
 
         int pd = 3;
         for (int i = 3; i < ntokens; i++)

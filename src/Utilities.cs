@@ -5,7 +5,7 @@ using System.Xml;
 using System.Text.RegularExpressions;
 
 
-public class Utilities : System.Object
+public class Utilities
 {
     public static string m_versionnumber = "0.27d";
 
@@ -82,7 +82,7 @@ public class Utilities : System.Object
             sdelta = 0.0;
         }
 
-        return (double)sdelta * csigned;
+        return sdelta * csigned;
     }
 
 
@@ -201,19 +201,19 @@ public class Utilities : System.Object
 
         if ((dx > 0) && (dy > 0))
         {
-            return (double)System.Math.Atan(dx / dy) * PIUNDER180;
+            return System.Math.Atan(dx / dy) * PIUNDER180;
         }
         if ((dx > 0) && (dy < 0))
         {
-            return 90 + (double)System.Math.Atan(-dy / dx) * PIUNDER180;
+            return 90 + System.Math.Atan(-dy / dx) * PIUNDER180;
         }
         if ((dx < 0) && (dy < 0))
         {
-            return 180 + (double)System.Math.Atan(dx / dy) * PIUNDER180;
+            return 180 + System.Math.Atan(dx / dy) * PIUNDER180;
         }
 
         // if [dx<0]&&[dy>0]
-        return 270 + (double)System.Math.Atan(-dy / dx) * PIUNDER180;
+        return 270 + System.Math.Atan(-dy / dx) * PIUNDER180;
     }
 
     public static bool isbetween(double val, double lim1, double lim2)
@@ -246,7 +246,7 @@ public class Utilities : System.Object
     /// <returns></returns>
     public static List<StringIntPair> getValuesFromStringStringIntPairs(String svalue, String attribname)
     {
-        List<StringIntPair> npcKilledList = new List<StringIntPair>();
+        List<StringIntPair> pairs = new List<StringIntPair>();
         if (svalue.Length > 0)
         {
             char[] semicolon = new char[] { ';' };
@@ -263,11 +263,11 @@ public class Utilities : System.Object
 
                 StringIntPair sp = new StringIntPair(sval1, ival2);
 
-                npcKilledList.Add(sp);
+                pairs.Add(sp);
             }
         }
 
-        return npcKilledList;
+        return pairs;
     }
 
 
@@ -481,7 +481,7 @@ public class Utilities : System.Object
         double[] doubArray = new double[narray];
         for (int i = 0; i < narray; i++)
         {
-            doubArray[i] = (double)results[i];
+            doubArray[i] = results[i];
         }
         return doubArray;
     }

@@ -6,7 +6,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.Globalization;
 
-public class ScenarioLoader : System.Object
+public class ScenarioLoader
 {
 	private string m_filename = String.Empty;
 
@@ -180,13 +180,13 @@ public class ScenarioLoader : System.Object
 		scenario.m_startoffset = startoffset;
 		scenario.m_pagelengthsecs = pagelengthsecs;
 		
-		XmlNodeList nodelistKeyFrame;
+		XmlNodeList nodelist;
 		
-		nodelistKeyFrame = scenarioEl.GetElementsByTagName ("nodetable");
+		nodelist = scenarioEl.GetElementsByTagName ("nodetable");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode nodetableNode = nodelistKeyFrame.Item (i);
+			XmlNode nodetableNode = nodelist.Item (i);
 			NodeTable nodetable   =	getNodeTable (nodetableNode);
 			scenario.m_nodetable  = nodetable;
 			
@@ -195,31 +195,31 @@ public class ScenarioLoader : System.Object
 		
 		scenario.m_nodetable.preProcess();
 		
-		nodelistKeyFrame = scenarioEl.GetElementsByTagName ("thingtable");
+		nodelist = scenarioEl.GetElementsByTagName ("thingtable");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode thingtableNode = nodelistKeyFrame.Item (i);
+			XmlNode thingtableNode = nodelist.Item (i);
 			ThingTable thingtable  = getThingTable (thingtableNode);
 			scenario.m_thingtable  = thingtable;
 		}
 	
 		//gets walschaerts tables from scenario file
-		nodelistKeyFrame = scenarioEl.GetElementsByTagName ("walschaertstables");
+		nodelist = scenarioEl.GetElementsByTagName ("walschaertstables");
 		
-		if(nodelistKeyFrame != null && nodelistKeyFrame.Count > 0)
+		if(nodelist != null && nodelist.Count > 0)
 		{
-			XmlNode walschaertsnode = nodelistKeyFrame.Item (0);
+			XmlNode walschaertsnode = nodelist.Item (0);
 			
 			scenario.m_walschaertsreversertables = getScenarioWalschaertsTables(walschaertsnode);
 		}
 		
 		//gets the manual train from the scenario file
-		nodelistKeyFrame = scenarioEl.GetElementsByTagName ("manualtrain");
+		nodelist = scenarioEl.GetElementsByTagName ("manualtrain");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode manualnode		 = nodelistKeyFrame.Item (i);
+			XmlNode manualnode		 = nodelist.Item (i);
 			ThingTrainViewer manualtrain = getScenarioTrain(manualnode);
 			if(manualtrain == null) continue;
 			manualtrain.m_itype = Thing.TYPE_TRAIN;
@@ -240,11 +240,11 @@ public class ScenarioLoader : System.Object
 		
 		
 		
-		nodelistKeyFrame = scenarioEl.GetElementsByTagName ("keyframes");
+		nodelist = scenarioEl.GetElementsByTagName ("keyframes");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode kfsNode      = nodelistKeyFrame.Item (i);
+			XmlNode kfsNode      = nodelist.Item (i);
 			List<KeyFrame> kfs  =	getKeyFrames (kfsNode);
 			scenario.m_keyframes = kfs;
 		}
@@ -268,21 +268,21 @@ public class ScenarioLoader : System.Object
 
 		ThingTrainViewer train = new ThingTrainViewer(name, weightlb, weighttons, manual_Pboiler, manual_TE0, manual_maxTEbeforeslipping, manual_WaterConsumed0, length, numcomponents);
 		
-		XmlNodeList nodelistKeyFrame = tEl.GetElementsByTagName ("trainroute");
+		XmlNodeList nodelist = tEl.GetElementsByTagName ("trainroute");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode trainrouteNode = nodelistKeyFrame.Item (i);
+			XmlNode trainrouteNode = nodelist.Item (i);
 			TrainRouteViewer trainroute  = getScenarioTrainRoute(trainrouteNode);
 			train.m_trainroute           = trainroute;
 		}
 		
 		
-		nodelistKeyFrame = tEl.GetElementsByTagName ("initialstate");
+		nodelist = tEl.GetElementsByTagName ("initialstate");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode initialstateNode = nodelistKeyFrame.Item (i);
+			XmlNode initialstateNode = nodelist.Item (i);
 			XmlElement initialstateEl = initialstateNode as XmlElement;
 			int numcs = getAttribInt (initialstateEl, "numcomponents");
 			int numparams = getAttribInt (initialstateEl, "numparameters");
@@ -305,11 +305,11 @@ public class ScenarioLoader : System.Object
 			}
 		}
 
-		nodelistKeyFrame = tEl.GetElementsByTagName ("thingcomponents");
+		nodelist = tEl.GetElementsByTagName ("thingcomponents");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode tcsNode = nodelistKeyFrame.Item (i);
+			XmlNode tcsNode = nodelist.Item (i);
 			List<ThingComponentViewer> tcs  = getScenarioThingComponents (tcsNode);
 			
 			if(train.m_numcomponents != tcs.Count)
@@ -336,20 +336,20 @@ public class ScenarioLoader : System.Object
 		trainroute.m_S = getAttribDouble (trainrouteEl, "length");
 		trainroute.m_Strainspace = getAttribDouble (trainrouteEl, "trainspace");
 		
-		XmlNodeList nodelistKeyFrame = trainrouteEl.GetElementsByTagName ("arcs");
+		XmlNodeList nodelist = trainrouteEl.GetElementsByTagName ("arcs");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode arcsNode = nodelistKeyFrame.Item (i);
+			XmlNode arcsNode = nodelist.Item (i);
 			List<TrainRouteArcViewer> trackarcs  = getScenarioTrainRouteArcs (arcsNode);
 			trainroute.m_arcs          = trackarcs;
 		}
 		
-		nodelistKeyFrame = trainrouteEl.GetElementsByTagName ("trainarcs");
+		nodelist = trainrouteEl.GetElementsByTagName ("trainarcs");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode arcsNode = nodelistKeyFrame.Item (i);
+			XmlNode arcsNode = nodelist.Item (i);
 			List<TrainRouteArcViewer> trainarcs  = getScenarioTrainRouteArcs (arcsNode);
 			trainroute.m_arcsfortrain          = trainarcs;
 		}
@@ -363,11 +363,11 @@ public class ScenarioLoader : System.Object
 		
 		List<ThingComponentViewer> tcs = new List<ThingComponentViewer>();
 		
-		XmlNodeList nodelistKeyFrame = tcsEl.GetElementsByTagName ("thingcomponent");
+		XmlNodeList nodelist = tcsEl.GetElementsByTagName ("thingcomponent");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode tcNode = nodelistKeyFrame.Item (i);
+			XmlNode tcNode = nodelist.Item (i);
 			ThingComponentViewer tc  = getScenarioThingComponent (tcNode);
 			
 			tcs.Add(tc);
@@ -472,11 +472,11 @@ public class ScenarioLoader : System.Object
 		
 		List<TrainRouteArcViewer> arcs = new List<TrainRouteArcViewer>();
 		
-		XmlNodeList nodelistKeyFrame = arcsEl.GetElementsByTagName ("trainroutearc");
+		XmlNodeList nodelist = arcsEl.GetElementsByTagName ("trainroutearc");
 		
-		for (int i = 0; i < nodelistKeyFrame.Count; i++)
+		for (int i = 0; i < nodelist.Count; i++)
 		{
-			XmlNode arcNode = nodelistKeyFrame.Item (i);
+			XmlNode arcNode = nodelist.Item (i);
 			TrainRouteArcViewer arc  = getScenarioTrainRouteArc (arcNode);
 			arcs.Add(arc);
 		}
@@ -534,13 +534,13 @@ public class ScenarioLoader : System.Object
 		
 		List<KeyFrame> kfs = new List<KeyFrame> (m_numkeyframes);
 		
-		XmlNodeList nodelistKeyFrame = keyframesEl.GetElementsByTagName ("kf");
+		XmlNodeList nodelist = keyframesEl.GetElementsByTagName ("kf");
 		
-		if (nodelistKeyFrame != null)
+		if (nodelist != null)
 		{
-			for (int i = 0; i < nodelistKeyFrame.Count; i++)
+			for (int i = 0; i < nodelist.Count; i++)
 			{
-				XmlNode kfNode = nodelistKeyFrame.Item (i);
+				XmlNode kfNode = nodelist.Item (i);
 				KeyFrame kf = getKeyFrame (kfNode);
 				kfs.Add(kf);
 			}
@@ -1239,9 +1239,9 @@ public class ScenarioLoader : System.Object
 				for(int i = 0; i < num; i++)
 				{
 					XmlNode seadockareaNode = seadockareanodeslist.Item (i);
-					XmlElement seadockaraeEl = seadockareaNode as XmlElement;
+					XmlElement seadockareaEl = seadockareaNode as XmlElement;
 							
-					ScenarioSceneDockAreaViewer seadockitem = getScenarioSceneDockAreaViewer(seadockaraeEl);
+					ScenarioSceneDockAreaViewer seadockitem = getScenarioSceneDockAreaViewer(seadockareaEl);
 					
 					scenarioscene.addDockArea (seadockitem);
 				}
@@ -1580,20 +1580,20 @@ public class ScenarioLoader : System.Object
 	
 	private SeastateTideViewer getSeastateTideViewer(XmlElement ssEl)
 	{
-		SeastateTideViewer seatstatetide = new SeastateTideViewer();
+		SeastateTideViewer seastatetide = new SeastateTideViewer();
 		
 		double hightideheight  = getAttribDouble (ssEl, "hightideheight");
 		double lowtideheight   = getAttribDouble (ssEl, "lowtideheight");
 		int nhighsecs  = getAttribInt (ssEl, "nhighsecs");
 		int nlowsecs   = getAttribInt (ssEl, "nlowsecs");
 		
-		seatstatetide.m_hightideheight = hightideheight;
-		seatstatetide.m_lowtideheight = lowtideheight;
+		seastatetide.m_hightideheight = hightideheight;
+		seastatetide.m_lowtideheight = lowtideheight;
 		
-		seatstatetide.m_nhighsecs = nhighsecs;
-		seatstatetide.m_nlowsecs = nlowsecs;
+		seastatetide.m_nhighsecs = nhighsecs;
+		seastatetide.m_nlowsecs = nlowsecs;
 		
-		return seatstatetide;
+		return seastatetide;
 	}
 	
 	private ScenarioSceneDockAreaViewer getScenarioSceneDockAreaViewer(XmlElement daEl)

@@ -82,8 +82,7 @@ public class TrainRouteArcViewer
         }
         else if (S > m_s - Lmax)
         {
-            double xxx = S - (m_s - Lmax);
-            double SminsLmax = xxx / (2 * Lmax);
+            double SminsLmax = (S - (m_s - Lmax)) / (2 * Lmax);
             heading = m_heading + (SminsLmax * m_dheadingnext * m_turnsignnext);
         }
         else

@@ -21,13 +21,13 @@ public class TrainRouteViewer
             s = m_S;
         }
         int arcsindex = 0;
-        int maxarcsizeplusone = m_arcs.Count;
+        int numarcs = m_arcs.Count;
         while (m_arcs[arcsindex].m_accum_s < s)
         {
             arcsindex++;
-            if (arcsindex == maxarcsizeplusone)
+            if (arcsindex == numarcs)
             {
-                arcsindex = maxarcsizeplusone - 1;
+                arcsindex = numarcs - 1;
                 break;
             }
         }
@@ -89,7 +89,6 @@ public class TrainRouteViewer
         double ybogie1train = locationheading[1];
         double zbogie1train = locationheading[2];
         double headingbogie1train = locationheading[3];
-        double tyrantrad = locationheading[4];
         // now get back the middle of the vehicle's position
         double[] bogiedvehiclecentreandheading = getBogiedVehicleCentreAndHeading(xbogie1train, ybogie1train, zbogie1train,
             arcsindex, distancebetweenthetwobogies, headingbogie1train, m_arcs);
@@ -138,7 +137,6 @@ public class TrainRouteViewer
         double ybogie1train = locationheading[1];
         double zbogie1train = locationheading[2];
         double headingbogie1train = locationheading[3];
-        double tyrantrad = locationheading[4];
         // now get back the middle of the vehicle's position
         double[] bogiedvehiclecentreandheading = getBogiedVehicleCentreAndHeading(xbogie1train, ybogie1train, zbogie1train,
             arcsindex, distancebetweenthetwobogies, headingbogie1train, m_arcsfortrain);
@@ -177,7 +175,7 @@ public class TrainRouteViewer
         List<TrainRouteArcViewer> arcs)
     {
         double[] arr = new double[6];
-        int maxarcsizeplusone = arcs.Count;
+        int numarcs = arcs.Count;
         double xvalue = 0d;
         double yvalue = 0d;
         double zvalue = 0d;
@@ -186,73 +184,73 @@ public class TrainRouteViewer
         double xx = 0;
         double yy = 0;
         double zz = 0;
-        double ztyanglerad = 0;
+        double tytangent = 0;
         double tyangledegvalue = 0d;
 
         double xarcend = arcs[i].m_xend;
         double yarcend = arcs[i].m_yend;
         double zarcend = arcs[i].m_zend;
-        double syarcend = xbogie1 - xarcend;
-        double syarcendsquared = syarcend * syarcend;
-        double szarcend = ybogie1 - yarcend;
-        double szarcendsquared = szarcend * szarcend;
-        double slinearcend = Math.Sqrt(syarcendsquared + szarcendsquared);
+        double dxarcend = xbogie1 - xarcend;
+        double dxarcendsquared = dxarcend * dxarcend;
+        double dyarcend = ybogie1 - yarcend;
+        double dyarcendsquared = dyarcend * dyarcend;
+        double slinearcend = Math.Sqrt(dxarcendsquared + dyarcendsquared);
         if (slinearcend > db)
         {
-            double xbogie1tempvala = db / 2 / slinearcend;
-            xvalue = xbogie1 + (xbogie1tempvala * (xarcend - xbogie1));
-            yvalue = ybogie1 + (xbogie1tempvala * (yarcend - ybogie1));
-            zvalue = zbogie1 + (xbogie1tempvala * (zarcend - zbogie1));
+            double fraction = db / 2 / slinearcend;
+            xvalue = xbogie1 + (fraction * (xarcend - xbogie1));
+            yvalue = ybogie1 + (fraction * (yarcend - ybogie1));
+            zvalue = zbogie1 + (fraction * (zarcend - zbogie1));
             headingvalue = headingbogie1;
             headingbogie2line = headingbogie1;
-            double hdxy = xvalue - xbogie1;
-            double hdyy = yvalue - ybogie1;
-            double hdzy = zvalue - zbogie1;
-            double hdxyz = Math.Sqrt(hdxy * hdxy + hdyy * hdyy);
-            if (hdxyz > 0d)
+            double dxcentre = xvalue - xbogie1;
+            double dycentre = yvalue - ybogie1;
+            double dzcentre = zvalue - zbogie1;
+            double dxycentre = Math.Sqrt(dxcentre * dxcentre + dycentre * dycentre);
+            if (dxycentre > 0d)
             {
-                ztyanglerad = hdzy / hdxyz;
-                tyangledegvalue = Math.Atan(ztyanglerad) * 180d / Math.PI;
+                tytangent = dzcentre / dxycentre;
+                tyangledegvalue = Math.Atan(tytangent) * 180d / Math.PI;
             }
 
 
         }
         else
         {
-            bool aa = false;
+            bool found = false;
             i = i + 1;
-            while(!aa)
+            while(!found)
             {
-                if (i >= maxarcsizeplusone)
+                if (i >= numarcs)
                 {
                     break;
                 }
-                double xsingle = arcs[i].m_xstart;
-                double ysingle = arcs[i].m_ystart;
-                double zsingle = arcs[i].m_zstart;
-                double xdouble = arcs[i].m_xend;
-                double ydouble = arcs[i].m_yend;
-                double zdouble = arcs[i].m_zend;
-                double sysingle = xsingle - xbogie1;
-                double syssingle = ysingle - ybogie1;
-                double ds1 = Math.Sqrt((sysingle * sysingle) + (syssingle * syssingle));
-                double sydouble = xdouble - xbogie1;
-                double sssingle = ydouble - ybogie1;
-                double ds2 = Math.Sqrt((sydouble * sydouble) + (sssingle * sssingle));
+                double xstart = arcs[i].m_xstart;
+                double ystart = arcs[i].m_ystart;
+                double zstart = arcs[i].m_zstart;
+                double xend = arcs[i].m_xend;
+                double yend = arcs[i].m_yend;
+                double zend = arcs[i].m_zend;
+                double dxstart = xstart - xbogie1;
+                double dystart = ystart - ybogie1;
+                double ds1 = Math.Sqrt((dxstart * dxstart) + (dystart * dystart));
+                double dxend = xend - xbogie1;
+                double dyend = yend - ybogie1;
+                double ds2 = Math.Sqrt((dxend * dxend) + (dyend * dyend));
                 if (db >= ds1 && db <= ds2)
                 {
-                    aa = true;
-                    double dx = xdouble - xsingle;
-                    double dy = ydouble - ysingle;
-                    double dz = zdouble - zsingle;
+                    found = true;
+                    double dx = xend - xstart;
+                    double dy = yend - ystart;
+                    double dz = zend - zstart;
                     double k = xbogie1;
                     double l = ybogie1;
-                    if (xsingle == xdouble)
+                    if (xstart == xend)
                     {
-                        double cd = Math.Sqrt(db * db - (xsingle - k)*(xsingle - k));
+                        double cd = Math.Sqrt(db * db - (xstart - k)*(xstart - k));
                         double ss1 = l + cd;
                         double ss2 = l - cd;
-                        if (Utilities.isbetween(ss1, ysingle, ydouble))
+                        if (Utilities.isbetween(ss1, ystart, yend))
                         {
                             yy = ss1;
                         }
@@ -260,17 +258,15 @@ public class TrainRouteViewer
                         {
                             yy = ss2;
                         }
-                        xx = xsingle;
-                        double x5 = ydouble - ysingle;
-                        double z5 = zdouble - zsingle;
-                        zz = zsingle + ((yy - ysingle) / x5 * z5);
+                        xx = xstart;
+                        zz = zstart + ((yy - ystart) / dy * dz);
                     }
-                    else if (ysingle == ydouble)
+                    else if (ystart == yend)
                     {
-                        double cd = Math.Sqrt(db * db - (ysingle - l) * (ysingle - l));
+                        double cd = Math.Sqrt(db * db - (ystart - l) * (ystart - l));
                         double ss1 = k + cd;
                         double ss2 = k - cd;
-                        if (Utilities.isbetween(ss1, xsingle, xdouble))
+                        if (Utilities.isbetween(ss1, xstart, xend))
                         {
                             xx = ss1;
                         }
@@ -278,22 +274,20 @@ public class TrainRouteViewer
                         {
                             xx = ss2;
                         }
-                        yy = ysingle;
-                        double x5 = xdouble - xsingle;
-                        double z5 = zdouble - zsingle;
-                        zz = zsingle + ((xx - xsingle) / x5 * z5);
+                        yy = ystart;
+                        zz = zstart + ((xx - xstart) / dx * dz);
                     }
                     else
                     {
-                        double md = (ydouble - ysingle) / (xdouble - xsingle);
-                        double cd = ysingle - (md * xsingle);
+                        double md = (yend - ystart) / (xend - xstart);
+                        double cd = ystart - (md * xstart);
                         double ee = 1d + (md * md);
                         double ff = (2d * md * (cd - l)) - (2d * k);
                         double gg = (k * k) + ((cd - l) * (cd - l)) - (db * db);
                         double rootterm = Math.Sqrt((ff * ff) - (4 * ee * gg));
                         double xx1 = (-ff + rootterm) / (2 * ee);
                         double xx2 = (-ff - rootterm) / (2 * ee);
-                        if (Utilities.isbetween(xx1, xsingle, xdouble))
+                        if (Utilities.isbetween(xx1, xstart, xend))
                         {
                             xx = xx1;
                         }
@@ -302,19 +296,17 @@ public class TrainRouteViewer
                             xx = xx2;
                         }
                         yy = (md * xx) + cd;
-                        double x5 = xdouble - xsingle;
-                        double z5 = zdouble - zsingle;
-                        zz = zsingle + ((xx - xsingle) / x5 * z5);
+                        zz = zstart + ((xx - xstart) / dx * dz);
                     }
                     headingbogie2line = Utilities.getHeadingDegDxDy(dx, dy);
-                    double xy = xx - xbogie1;
-                    double yy1 = yy - ybogie1;
-                    double zy = zz - zbogie1;
-                    double xyz = Math.Sqrt(xy*xy + yy1*yy1);
-                    if (xyz > 0d)
+                    double dxbogies = xx - xbogie1;
+                    double dybogies = yy - ybogie1;
+                    double dzbogies = zz - zbogie1;
+                    double dxybogies = Math.Sqrt(dxbogies*dxbogies + dybogies*dybogies);
+                    if (dxybogies > 0d)
                     {
-                        ztyanglerad = zy / xyz;
-                        tyangledegvalue = Math.Atan(ztyanglerad) * 180d / Math.PI;
+                        tytangent = dzbogies / dxybogies;
+                        tyangledegvalue = Math.Atan(tytangent) * 180d / Math.PI;
                     }
                     break;
                 }
@@ -323,9 +315,7 @@ public class TrainRouteViewer
             xvalue = (xbogie1 + xx) / 2d;
             yvalue = (ybogie1 + yy) / 2d;
             zvalue = (zbogie1 + zz) / 2d;
-            double x6 = xx - xbogie1;
-            double y6 = yy - ybogie1;
-            headingvalue = Utilities.getHeadingDegDxDy(x6, y6);
+            headingvalue = Utilities.getHeadingDegDxDy(xx - xbogie1, yy - ybogie1);
         }
         arr[0] = xvalue;
         arr[1] = yvalue;
