@@ -236,7 +236,7 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 		double hdg = m_statevmanual[MANUAL_RY];
 		double speed = m_statevmanual[MANUAL_SPEED];
 		ShipAttributes shipat = m_shipattributes;
-		double maxkn = shipat.m_acc;
+		double maxacc = shipat.m_acc;
 		double knotsperseconddec = shipat.m_dec;
 		// NEW:  uses two points where start and end are adjacent points, per sample period.
 		double radiusturningcircle = shipat.getTurningCircleRadius(speed);
@@ -277,7 +277,7 @@ public class ThingSideWheelerPaddleSteamerViewer : ThingNavalViewer {
 		double maxspeed = 15 * Utilities.METRES_PER_SECOND_PER_KNOT;
 		double posmaxk = Math.Abs(maxspeed * m_throttle / m_throttlemax);
 		double negmaxk = -Math.Abs(maxspeed * m_throttle / m_throttlemax);
-		double acc = maxkn * m_throttle / m_throttlemax;
+		double acc = maxacc * m_throttle / m_throttlemax;
 		double speedkt = speed + acc * dt;
 		if (speedkt > posmaxk) {
 			speedkt += knotsperseconddec * dt;
