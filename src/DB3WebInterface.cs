@@ -329,6 +329,7 @@ public class DB3WebInterface
         {
             // Request failed
             Debug.Log(www.error);
+            throw new System.Exception(www.error);
         }
 
         // debug print the received string

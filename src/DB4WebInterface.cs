@@ -333,6 +333,7 @@ public class DB4WebInterface
         {
             // Request failed
             Debug.Log(www.error);
+            throw new System.Exception(www.error);
         }
 
         // debug print the received string

@@ -113,8 +113,8 @@ public class DBWebInterface
         catch(Exception e)
         {
             Debug.Log("Error in reading multiple model file: " + e.Message);
-            Debug.Log("No multiple models file so returning null");
-            return null;
+            Debug.Log("No multiple models file so returning the single model");
+            return results;
         }
         try
         {
@@ -283,6 +283,7 @@ public class DBWebInterface
         {
             // Request failed
             Debug.Log(www.error);
+            throw new Exception(www.error);
         }
 
         // debug print the received string
