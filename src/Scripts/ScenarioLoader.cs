@@ -67,15 +67,18 @@ public class ScenarioLoader
 		catch (XmlException xmle)
 		{
 			ScenarioControlScript.DebugFilePrintLn ("XmlException " + xmle.Message + " - " + fpath);
+			return scenario;
 		}
 		catch (Exception e)
 		{
 			ScenarioControlScript.DebugFilePrintLn ("Exception " + e.Message + " - " + fpath);
+			return scenario;
 		}
 
 		XmlDocument xmldoc = new XmlDocument ();
 		xmldoc.XmlResolver = null;
 		xmldoc.Load (fp);
+		fp.Close ();
 		XmlNodeList xmlnodelistScenario = xmldoc.GetElementsByTagName ("scenario");
 		
 		for (int i = 0; i < xmlnodelistScenario.Count; i++)
@@ -675,10 +678,13 @@ public class ScenarioLoader
 		ScenarioControlScript.DebugPrintLn("" + doubles[0,1]);
 		ScenarioControlScript.DebugPrintLn("" + doubles[0,2]);
 		
-		ScenarioControlScript.DebugPrintLn("Second row = ");
-		ScenarioControlScript.DebugPrintLn("" + doubles[1,0]);
-		ScenarioControlScript.DebugPrintLn("" + doubles[1,1]);
-		ScenarioControlScript.DebugPrintLn("" + doubles[1,2]);
+		if (doubles.GetLength (0) > 1)
+		{
+			ScenarioControlScript.DebugPrintLn("Second row = ");
+			ScenarioControlScript.DebugPrintLn("" + doubles[1,0]);
+			ScenarioControlScript.DebugPrintLn("" + doubles[1,1]);
+			ScenarioControlScript.DebugPrintLn("" + doubles[1,2]);
+		}
 		
 		ScenarioControlScript.DebugPrintLn("Done ScenarioLoader::loadStateWeatherDoublesFromLocal");
 		
