@@ -251,6 +251,7 @@ public class TimeServer {
 		case TD_D_M_Y_H_M_PM:
 		case TD_D_M_Y_H_M_S_HRS:
 		case TD_D_M_Y_H_M_S_PM:
+        case TD_D_M_Y_H_M_S_C_HRS:
         case TD_D_M_Y_H_M_S_C_PM:
 			if (iD < 10) {
 				s = " " + Convert.ToString (iD) + " " + stmo [iM] + " " + Convert.ToString (iY);
@@ -263,6 +264,7 @@ public class TimeServer {
 		case TD_WD_D_M_Y_H_M_PM:
 		case TD_WD_D_M_Y_H_M_S_HRS:
 		case TD_WD_D_M_Y_H_M_S_PM:
+        case TD_WD_D_M_Y_H_M_S_C_HRS:
         case TD_WD_D_M_Y_H_M_S_C_PM:
 			if (iD < 10) {
 				s = dow + "  " + Convert.ToString (iD) + " " + stmo [iM] + " " + Convert.ToString (iY);
@@ -1008,7 +1010,7 @@ public class TimeServer {
 		if (svalue.Contains("Wed")) {
 			return ("0010000");
 		}
-		if (svalue.Contains("Thur")) {
+		if (svalue.Contains("Thu")) {
 			return ("0001000");
 		}
 		if (svalue.Contains("Fri")) {
@@ -1126,6 +1128,12 @@ public class TimeServer {
 			if (iHh < 10 && iHh > 0)
 				sHh = " " + sHh;
 			s = sHh + ":" + sMm + ":" + sSs + " " + tod;
+			break;
+		case TD_D_M_Y_H_M_S_C_HRS:
+		case TD_WD_D_M_Y_H_M_S_C_HRS:
+			if (iHh < 10)
+				sHh = "0" + sHh;
+			s = sHh + ":" + sMm + ":" + sSs + ":" + sCs + " hrs";
 			break;
 		case TD_D_M_Y_H_M_S_C_PM:
 		case TD_WD_D_M_Y_H_M_S_C_PM:
