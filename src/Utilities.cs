@@ -256,6 +256,10 @@ public class Utilities
             {
                 valuestring[i] = valuestring[i].Trim();  // remove leading and trailing spaces
                 String[] pair = valuestring[i].Split(comma); // This is a pair
+                if (pair.Length < 2)
+                {
+                    continue;
+                }
 
                 String sval1 = pair[0].Trim();
                 int ival2 = 0;
@@ -290,6 +294,10 @@ public class Utilities
                 values[i] = values[i].Trim();  // remove leading and trailing spaces
 
                 String[] spaceregex = System.Text.RegularExpressions.Regex.Split(values[i], @"\s+");
+                if (spaceregex.Length < 3)
+                {
+                    continue;
+                }
 
                 double sval1 = 0d;
                 double sval2 = 0d;
