@@ -179,11 +179,11 @@ public class TrainRouteViewer
         double xvalue = 0d;
         double yvalue = 0d;
         double zvalue = 0d;
-        double headingbogie2line = 0d;
+        double headingbogie2line = headingbogie1;
         double headingvalue = 0d;
-        double xx = 0;
-        double yy = 0;
-        double zz = 0;
+        double xx = xbogie1 + (db * Math.Sin(headingbogie1 * Utilities.PIOVER180));
+        double yy = ybogie1 + (db * Math.Cos(headingbogie1 * Utilities.PIOVER180));
+        double zz = zbogie1;
         double tytangent = 0;
         double tyangledegvalue = 0d;
 
